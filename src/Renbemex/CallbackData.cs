@@ -1,0 +1,29 @@
+using LitJson;
+
+namespace Renbemex
+{
+	public class CallbackData
+	{
+		public int res = -1;
+
+		public string errMsg = string.Empty;
+
+		public JsonData data;
+
+		public bool Success
+		{
+			get
+			{
+				return this.res == 0;
+			}
+		}
+
+		public bool WWWError
+		{
+			get
+			{
+				return this.res == -1;
+			}
+		}
+	}
+}
