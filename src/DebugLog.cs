@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// 日志输出
+/// </summary>
+public static class DebugLog
+{
+    public static void Log(object message)
+    {
+        Debug.Log(message);
+    }
+
+    public static void LogWarning(object message)
+    {
+        Debug.LogWarning(message);
+    }
+
+    public static void LogError(object message)
+    {
+        Debug.LogError(message);
+    }
+}
