@@ -38,4 +38,14 @@ public class SDKManager : Singleton<SDKManager>
         Youku,
         iOS_JallanorEn
     }
+
+    /// <summary>
+    /// Hands the logged-in account, its name and its game server to the TalkingData analytics.
+    /// </summary>
+    public void SetTDAccount(string uid, string name, string server)
+    {
+        TDGAAccount account = TDGAAccount.SetAccount(uid);
+        account.SetAccountName(name);
+        account.SetGameServer(server);
+    }
 }
