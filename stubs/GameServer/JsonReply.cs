@@ -1,0 +1,32 @@
+// Stand-in for the game's servers: writes an answer as JSON; answers over 256 bytes are gzipped with
+// Content-Encoding: gzip, which the client unpacks itself (HttpClient.Process).
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using System.Text.Json.Nodes;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+
+namespace GameServer
+{
+    public static class JsonReply
+    {
+        public const int GzipAbove = 256;
+
+        public static async Task Write(HttpContext context, JsonNode answer)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
+            if (body.Length > GzipAbove)
+            {
+                MemoryStream packed = new MemoryStream();
+                using (GZipStream gzip = new GZipStream(packed, CompressionLevel.Optimal))
+                    gzip.Write(body, 0, body.Length);
+                body = packed.ToArray();
+                context.Response.Headers["Content-Encoding"] = "gzip";
+            }
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentLength = body.Length;
+            await context.Response.Body.WriteAsync(body, 0, body.Length);
+        }
+    }
+}
