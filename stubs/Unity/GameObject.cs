@@ -157,7 +157,8 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (c.GetType().Name == type && !c.m_destroyed)
                     return c;
-            return null;
+            Type script = m_buildsComponents ? Resources.FindScript(type) : null;
+            return script != null ? AddComponent(script) : null;
         }
 
         public T[] GetComponents<T>()
