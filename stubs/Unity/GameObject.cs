@@ -148,7 +148,7 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c) && !c.m_destroyed)
                     return c;
             if (m_buildsComponents && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-                return AddComponent(type);
+                return Resources.AddBuilt(this, type);
             return null;
         }
 
@@ -158,7 +158,7 @@ namespace UnityEngine
                 if (c.GetType().Name == type && !c.m_destroyed)
                     return c;
             Type script = m_buildsComponents ? Resources.FindScript(type) : null;
-            return script != null ? AddComponent(script) : null;
+            return script != null ? Resources.AddBuilt(this, script) : null;
         }
 
         public T[] GetComponents<T>()

@@ -93,6 +93,7 @@ namespace UnityEngine
             if (type == typeof(TextAsset))
                 return null;
             GameObject prefab = new GameObject(last, false);
+            prefab.m_buildsComponents = true;
             Type script = FindScript(last);
             if (script != null)
                 Build(prefab, script, new HashSet<Type>());
@@ -127,11 +128,31 @@ namespace UnityEngine
 
         /// Adds the script to the object, and for each of its serialized fields of a GameObject or
         /// component type (or an array of those) a child named like the field carrying it.
+        /// What a built object's GetComponent adds when the component is missing: the script with
+        /// its parts, woken if the object is in the scene.
+        internal static Component AddBuilt(GameObject go, Type script)
+        {
+            int children = go.transform.childCount;
+            Component c = Build(go, script, new HashSet<Type>());
+            if (go.m_inScene)
+            {
+                for (int i = children; i < go.transform.childCount; i++)
+                    go.transform.GetChild(i).gameObject.RegisterTree();
+                if (go.activeInHierarchy && c is Behaviour b)
+                    b.Wake();
+                for (int i = children; i < go.transform.childCount; i++)
+                    go.transform.GetChild(i).gameObject.WakeTree();
+            }
+            return c;
+        }
+
         private static Component Build(GameObject go, Type script, HashSet<Type> building)
         {
             go.m_buildsComponents = true;
-            Component c = go.GetComponent(script) ?? go.AddComponent(script);
-            if (!building.Add(script))
+            Component c = (Component)Activator.CreateInstance(script, true);
+            c.ResetState(go);
+            go.m_components.Add(c);
+            if (!typeof(MonoBehaviour).IsAssignableFrom(script) || !building.Add(script))
                 return c;
             for (Type t = script; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -174,9 +195,7 @@ namespace UnityEngine
                 return child;
             if (type == typeof(Transform))
                 return child.transform;
-            if (typeof(MonoBehaviour).IsAssignableFrom(type))
-                return Build(child, type, building);
-            return child.AddComponent(type);
+            return Build(child, type, building);
         }
     }
 
