@@ -148,7 +148,7 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(c) && !c.m_destroyed)
                     return c;
             if (m_buildsComponents && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-                return AddComponent(type);
+                return Resources.AddBuilt(this, type);
             return null;
         }
 
@@ -157,7 +157,8 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (c.GetType().Name == type && !c.m_destroyed)
                     return c;
-            return null;
+            Type script = m_buildsComponents ? Resources.FindScript(type) : null;
+            return script != null ? Resources.AddBuilt(this, script) : null;
         }
 
         public T[] GetComponents<T>()
