@@ -37,6 +37,14 @@ public class GameClient : MonoBehaviour
     public string m_strPassPortLoginURL = string.Empty;
     public string m_strPleasureGroundURL = string.Empty;
 
+    // Debug switches of the settings: a local test skips the main screen's login requests,
+    // m_bConnectTcp connects the chat in the editor too, and m_bGuideStepSimulate lets the tutorial
+    // move on without the server's step.
+    public bool IsLocalTest;
+    public bool m_bConnectTcp;
+    public bool m_bGuideStepSimulate;
+    public System.DateTime ServerTime = System.DateTime.Now;
+
     private PlatformPlugin m_pobjPlugPlatform;
 
     public static GameClient Instance

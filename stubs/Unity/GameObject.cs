@@ -172,6 +172,15 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>()
         {
+            T found = FindInChildren<T>();
+            // A built object holds what is asked, as the prefab would have.
+            if (found == null && m_buildsComponents && activeInHierarchy)
+                return GetComponent<T>();
+            return found;
+        }
+
+        private T FindInChildren<T>()
+        {
             if (!activeInHierarchy)
                 return default(T);
             foreach (Component c in m_components)
@@ -179,7 +188,7 @@ namespace UnityEngine
                     return t;
             foreach (Transform child in m_transform.ChildList)
             {
-                T found = child.gameObject.GetComponentInChildren<T>();
+                T found = child.gameObject.FindInChildren<T>();
                 if (found != null)
                     return found;
             }

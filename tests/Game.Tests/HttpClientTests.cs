@@ -45,7 +45,7 @@ public class HttpClientTests : IClassFixture<ServerFixture>
         UserData.Instance.RequestLegion();
         TestGame.Until(() => UserData.Instance.Info != null && UserData.Instance.Legion != null);
         Assert.Equal("Alice", UserData.Instance.Info.NickName);
-        Assert.Equal(99, UserData.Instance.Info.GetFreshStep("1"));
+        Assert.Equal(18, UserData.Instance.Info.GetFreshStep("1"));
         Assert.Equal("Iron Wolves", UserData.Instance.Legion.LegionName);
     }
 

@@ -11,6 +11,8 @@ public static class TestGame
     public static GameClient Boot(RuntimePlatform platform = RuntimePlatform.Android)
     {
         FrameLoop.Reset();
+        UserData.Instance.Info = null;
+        UserData.Instance.Legion = null;
         Application.platform = platform;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         GameClient client = new GameObject("GameClient").AddComponent<GameClient>();

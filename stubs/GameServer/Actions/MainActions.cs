@@ -1,0 +1,54 @@
+// Stand-in for the game's servers: what the main screen asks after login.
+// activity.php ActivityInfo: data, the seed's activities [{Id, Name}].
+// shop.php GetWelfare: data {PayWelfare: [{Id, Get}], LevelWelfare: [{Level, Get?}]}, the player's
+//   welfare (a level welfare without Get is not taken yet).
+// freecard.php CheckStatus: data {"2": 0|1, "3": 0|1}, per free-card goods, 0 when its free draw is
+//   ready.
+// onlineReward.php GetCurStatus: data {actStatus: {status, time}, Award}, the online award and the
+//   seconds until it can be taken.
+// thieves.php GetThieves, card.php GetCardGroup and GetUserCards, rune.php GetUserRunes: the player's
+//   Thieves, CardGroup, Cards and Runes.
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public static class MainActions
+    {
+        public static JsonObject ActivityInfo(ActionCall call)
+        {
+            if (call.Player == null)
+                return Answer.NotLoggedIn();
+            return Answer.Ok(call.State.List("activities").DeepClone());
+        }
+
+        public static JsonObject GetWelfare(ActionCall call)
+        {
+            JsonObject player = call.Player;
+            if (player == null)
+                return Answer.NotLoggedIn();
+            return Answer.Ok(player["Welfare"] != null ? player["Welfare"].DeepClone()
+                : new JsonObject { ["PayWelfare"] = new JsonArray(), ["LevelWelfare"] = new JsonArray() });
+        }
+
+        public static JsonObject CheckFreeCard(ActionCall call)
+        {
+            JsonObject player = call.Player;
+            if (player == null)
+                return Answer.NotLoggedIn();
+            return Answer.Ok(player["FreeCard"] != null ? player["FreeCard"].DeepClone()
+                : new JsonObject { ["2"] = 1, ["3"] = 1 });
+        }
+
+        public static JsonObject OnlineReward(ActionCall call)
+        {
+            JsonObject player = call.Player;
+            if (player == null)
+                return Answer.NotLoggedIn();
+            return Answer.Ok(new JsonObject
+            {
+                ["actStatus"] = new JsonObject { ["status"] = 1, ["time"] = Json.Int(player, "OnlineRewardTime") },
+                ["Award"] = Json.Str(player, "OnlineReward")
+            });
+        }
+    }
+}
