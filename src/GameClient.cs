@@ -36,6 +36,8 @@ public class GameClient : MonoBehaviour
     public string m_strMasterLoginURL = string.Empty;
     public string m_strPassPortLoginURL = string.Empty;
     public string m_strPleasureGroundURL = string.Empty;
+    public string m_strChatHost = string.Empty;
+    public int m_n32ChatPort;
 
     private PlatformPlugin m_pobjPlugPlatform;
 
@@ -158,6 +160,8 @@ public class GameClient : MonoBehaviour
         m_strMasterLoginURL = config["masterLoginURL"].ToString();
         m_strPassPortLoginURL = config["passportLoginURL"].ToString();
         m_strPleasureGroundURL = config["pleasureGroundURL"].ToString();
+        m_strChatHost = config["chatHost"].ToString();
+        m_n32ChatPort = int.Parse(config["chatPort"].ToString());
         configLoaded = true;
         DebugLog.Log("GameClient: settings loaded, login " + m_eLoginEngry + ", platform " + m_ePlatform + ", language " + m_strLanguage);
     }
