@@ -9,6 +9,7 @@ url=$(grep -o '"host": *"[^"]*"' Resources/Config/client.txt | grep -o 'http://[
 chat=$(grep -o '"chatPort": *[0-9]*' Resources/Config/client.txt | grep -o '[0-9]*$')
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll --urls "$url" --chat-port "$chat" >/dev/null 2>&1 &
 server=$!
+disown
 trap 'kill $server 2>/dev/null || true' EXIT
 for _ in $(seq 1 100); do
   curl -s -o /dev/null "$url/online_config.txt" && break
