@@ -36,6 +36,8 @@ public class GameClient : MonoBehaviour
     public string m_strMasterLoginURL = string.Empty;
     public string m_strPassPortLoginURL = string.Empty;
     public string m_strPleasureGroundURL = string.Empty;
+    public string m_strChatHost = string.Empty;
+    public int m_n32ChatPort;
 
     // Debug switches of the settings: a local test skips the main screen's login requests,
     // m_bConnectTcp connects the chat in the editor too, and m_bGuideStepSimulate lets the tutorial
@@ -166,6 +168,8 @@ public class GameClient : MonoBehaviour
         m_strMasterLoginURL = config["masterLoginURL"].ToString();
         m_strPassPortLoginURL = config["passportLoginURL"].ToString();
         m_strPleasureGroundURL = config["pleasureGroundURL"].ToString();
+        m_strChatHost = config["chatHost"].ToString();
+        m_n32ChatPort = int.Parse(config["chatPort"].ToString());
         configLoaded = true;
         DebugLog.Log("GameClient: settings loaded, login " + m_eLoginEngry + ", platform " + m_ePlatform + ", language " + m_strLanguage);
     }
