@@ -18,6 +18,11 @@ namespace GameServer
                 { "user.php/GetUserinfo", UserActions.GetUserinfo },
                 { "legion.php/GetUserLegion", LegionActions.GetUserLegion },
                 { "deposit.php/GetPayInfo", DepositActions.GetPayInfo },
+                { "ticket.php/GetTicket", TicketActions.GetTicket },
+                { "ticket.php/ReadTicket", TicketActions.ReadTicket },
+                { "ticket.php/DelTicket", TicketActions.DelTicket },
+                { "ticket.php/DelTicketAll", TicketActions.DelTicketAll },
+                { "ticket.php/SetTicket", TicketActions.SetTicket },
             };
     }
 }
