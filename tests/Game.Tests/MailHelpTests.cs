@@ -3,13 +3,14 @@ using LitJson;
 using UnityEngine;
 using Xunit;
 
-public class MailHelpTests : IClassFixture<ServerFixture>
+// Each test changes the tickets, so each gets a server of its own, fresh from the seed.
+public class MailHelpTests : System.IDisposable
 {
-    private readonly ServerFixture m_server;
+    private readonly ServerFixture m_server = new ServerFixture();
 
-    public MailHelpTests(ServerFixture server)
+    public void Dispose()
     {
-        m_server = server;
+        m_server.Dispose();
     }
 
     /// Boots, logs the player in with the seed's PUID and fetches the user info, as the game does
@@ -34,10 +35,18 @@ public class MailHelpTests : IClassFixture<ServerFixture>
         return body;
     }
 
+    /// Opens the layer; its detail panel starts hidden, as the prefab holds it (the built stand-in
+    /// shows every part).
+    private static GameObject Open(string path)
+    {
+        UISystem.Instance.CreateLayer(path);
+        UISystem.Instance.Top.transform.Find("m_objDetailObj").gameObject.SetActive(false);
+        return UISystem.Instance.Top;
+    }
+
     private static Menu_Mail OpenMail()
     {
-        UISystem.Instance.CreateLayer("GameMenu/Menu_Mail");
-        Menu_Mail mail = UISystem.Instance.Top.GetComponent<Menu_Mail>();
+        Menu_Mail mail = Open("GameMenu/Menu_Mail").GetComponent<Menu_Mail>();
         TestGame.Until(() => !UISystem.Instance.IsLoading && mail.m_objListGrids.transform.childCount > 0);
         return mail;
     }
@@ -60,8 +69,7 @@ public class MailHelpTests : IClassFixture<ServerFixture>
     public void HelpListOpensATopicAndBackReturnsThenLeaves()
     {
         TestGame.Boot();
-        UISystem.Instance.CreateLayer("GameMenu/Menu_HelpInterface");
-        Menu_HelpInterface help = UISystem.Instance.Top.GetComponent<Menu_HelpInterface>();
+        Menu_HelpInterface help = Open("GameMenu/Menu_HelpInterface").GetComponent<Menu_HelpInterface>();
         Transform grid = help.m_objListGrids.transform;
         Assert.Equal(5, grid.childCount);
         Assert.Equal("Mail", grid.Find("0002").GetComponent<HelpRecord>().m_objRecordName.text);
@@ -110,5 +118,135 @@ public class MailHelpTests : IClassFixture<ServerFixture>
         mail.gameObject.SendMessage("OnClickBack");
         Assert.Equal(0, UserData.Instance.Info.NewEmail);
         Assert.Equal("LoginRegisterUI", UISystem.Instance.Top.name);
+    }
+
+    [Fact]
+    public void ComplaintSendsATicketThatTheMailListShows()
+    {
+        LogIn();
+        Menu_Mail mail = OpenMail();
+        mail.gameObject.SendMessage("OnClickComplaintOrDel");
+        // Nothing in the code names the form's script, which its prefab carries: the test adds it.
+        Complaint form = mail.transform.Find("m_objComplaintPrefab(Clone)").GetComponent<Complaint>();
+        FrameLoop.Frame();
+        form.m_objInputTitle.text = "Bug report";
+        form.m_objInputContent.text = "The shop button does nothing.";
+        form.gameObject.SendMessage("OnClickSend");
+        TestGame.Until(() => UISystem.Instance.InLayer("Alpha_MsgBox"));
+        Assert.Equal("Sent. The reply will arrive in your mail.", UISystem.Instance.Top.GetComponent<Alpha_MsgBox>().m_labelInfo.text);
+        Assert.Equal(string.Empty, form.m_objInputTitle.text + form.m_objInputContent.text);
+        UISystem.Instance.Top.SendMessage("OnClickOK");
+
+        form.gameObject.SendMessage("OnClickBack");
+        FrameLoop.Frame();
+        Assert.True(form == null);
+        mail.gameObject.SendMessage("OnClickBack");
+        Assert.EndsWith(" Bug report", Rows(OpenMail())[0]);
+    }
+
+    [Fact]
+    public void ComplaintWithoutContentIsRefusedAndKeepsTheTitle()
+    {
+        LogIn();
+        Menu_Mail mail = OpenMail();
+        mail.gameObject.SendMessage("OnClickComplaintOrDel");
+        Complaint form = mail.transform.Find("m_objComplaintPrefab(Clone)").GetComponent<Complaint>();
+        form.m_objInputTitle.text = "Only a title";
+        form.gameObject.SendMessage("OnClickSend");
+        TestGame.Until(() => !UISystem.Instance.IsLoading);
+        Assert.Same(mail.gameObject, UISystem.Instance.Top);
+        Assert.Equal("Only a title", form.m_objInputTitle.text);
+        Assert.Equal(12, Call("ticket.php?do=GetTicket", null)["data"].Count);
+    }
+
+    [Fact]
+    public void TenRowsAreReusedAsTheListScrollsBothWays()
+    {
+        LogIn();
+        Menu_Mail mail = OpenMail();
+        Transform panel = mail.m_objDraagablePanel.transform;
+        MailRecord first = Row(mail, 0), second = Row(mail, 1);
+
+        // 850 up with cells of 200: four cells, two more than the rows kept above the top, so the
+        // first two rows go to the end as tickets 10 and 11.
+        panel.localPosition = new Vector3(0, 850, 0);
+        FrameLoop.Frame();
+        Assert.Equal("2026-11-02 Missing cash", first.m_objRecordName.text);
+        Assert.Equal(-2000f, first.transform.localPosition.y);
+        Assert.Equal("2026-11-01 Cannot log in", second.m_objRecordName.text);
+
+        panel.localPosition = new Vector3(0, 1250, 0);
+        FrameLoop.Frame();
+        Assert.False(Row(mail, 2).gameObject.activeSelf);
+
+        panel.localPosition = Vector3.zero;
+        FrameLoop.Frame();
+        // Back at the top the four moved rows return as tickets 0 to 3, and the last row goes
+        // before them as index -1, hidden.
+        Assert.Equal("2026-11-12 Thanks", first.m_objRecordName.text);
+        Assert.Equal(0f, first.transform.localPosition.y);
+        Assert.True(Row(mail, 2).gameObject.activeSelf);
+        Assert.False(Row(mail, 9).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void DeleteAllAsksFirstThenEmptiesTheList()
+    {
+        LogIn();
+        Menu_Mail mail = OpenMail();
+        mail.gameObject.SendMessage("OnDeleteAll");
+        Assert.Equal("Delete all mail?", UISystem.Instance.Top.GetComponent<Agree_Cancel_MsgBox>().m_labelInfo.text);
+        UISystem.Instance.Top.SendMessage("OnClickCancel");
+        Assert.Same(mail.gameObject, UISystem.Instance.Top);
+        Assert.Equal(12, Call("ticket.php?do=GetTicket", null)["data"].Count);
+
+        mail.gameObject.SendMessage("OnDeleteAll");
+        UISystem.Instance.Top.SendMessage("OnClickAgree");
+        TestGame.Until(() => !UISystem.Instance.IsLoading && Rows(mail).Count == 0);
+        Assert.Equal(10, mail.m_objListGrids.transform.childCount);
+
+        mail.gameObject.SendMessage("OnDeleteAll");
+        Assert.Same(mail.gameObject, UISystem.Instance.Top);
+        mail.gameObject.SendMessage("OnClickBack");
+        Assert.Equal(0, UserData.Instance.Info.NewEmail);
+    }
+
+    [Fact]
+    public void ReadingAReadTicketAsksNothingAndTheCountStays()
+    {
+        LogIn();
+        Menu_Mail mail = OpenMail();
+        Row(mail, 1).gameObject.SendMessage("OnClickRecord");
+        Assert.False(UISystem.Instance.IsLoading);
+        mail.gameObject.SendMessage("OnClickBack");
+        Assert.True(mail.m_objMailRecordList.activeSelf);
+        Assert.True(mail.m_objDeleteAll.gameObject.activeSelf);
+        mail.gameObject.SendMessage("OnClickBack");
+        Assert.Equal(1, UserData.Instance.Info.NewEmail);
+    }
+
+    [Fact]
+    public void MailClosesWhenTheListCannotBeFetched()
+    {
+        m_server.Boot();
+        UISystem.Instance.CreateLayer("GameMenu/Menu_Mail");
+        TestGame.Until(() => !UISystem.Instance.IsLoading);
+        Assert.Equal("LoginRegisterUI", UISystem.Instance.Top.name);
+    }
+
+    [Fact]
+    public void TicketsOfAnotherPlayerCannotBeReadOrDeleted()
+    {
+        LogIn("900002");
+        WWWForm form = new WWWForm();
+        form.AddField("TicketPostId", "12");
+        Assert.Equal("no such ticket", Call("ticket.php?do=ReadTicket", form)["message"].ToString());
+        form = new WWWForm();
+        form.AddField("TicketPostId", "12");
+        Assert.Equal("no such ticket", Call("ticket.php?do=DelTicket", form)["message"].ToString());
+        Assert.Equal("1", Call("ticket.php?do=DelTicketAll", null)["status"].ToString());
+        Assert.Equal(0, Call("ticket.php?do=GetTicket", null)["data"].Count);
+        LogIn();
+        Assert.Equal(12, Call("ticket.php?do=GetTicket", null)["data"].Count);
     }
 }
