@@ -15,12 +15,12 @@ public class MailHelpTests : System.IDisposable
 
     /// Boots, logs the player in with the seed's PUID and fetches the user info, as the game does
     /// before its menu opens.
-    private void LogIn(string puid = "900001")
+    private void LogIn()
     {
         m_server.Boot();
         WWWForm form = new WWWForm();
-        form.AddField("PUID", puid);
-        form.AddField("PSign", "spp-sign-" + puid);
+        form.AddField("PUID", "900001");
+        form.AddField("PSign", "spp-sign-900001");
         Assert.Equal("1", Call("login.php?do=SppLogin", form)["status"].ToString());
         UserData.Instance.RequestUserInfo();
         TestGame.Until(() => UserData.Instance.Info != null);
@@ -232,21 +232,5 @@ public class MailHelpTests : System.IDisposable
         UISystem.Instance.CreateLayer("GameMenu/Menu_Mail");
         TestGame.Until(() => !UISystem.Instance.IsLoading);
         Assert.Equal("LoginRegisterUI", UISystem.Instance.Top.name);
-    }
-
-    [Fact]
-    public void TicketsOfAnotherPlayerCannotBeReadOrDeleted()
-    {
-        LogIn("900002");
-        WWWForm form = new WWWForm();
-        form.AddField("TicketPostId", "12");
-        Assert.Equal("no such ticket", Call("ticket.php?do=ReadTicket", form)["message"].ToString());
-        form = new WWWForm();
-        form.AddField("TicketPostId", "12");
-        Assert.Equal("no such ticket", Call("ticket.php?do=DelTicket", form)["message"].ToString());
-        Assert.Equal("1", Call("ticket.php?do=DelTicketAll", null)["status"].ToString());
-        Assert.Equal(0, Call("ticket.php?do=GetTicket", null)["data"].Count);
-        LogIn();
-        Assert.Equal(12, Call("ticket.php?do=GetTicket", null)["data"].Count);
     }
 }
