@@ -31,6 +31,11 @@ namespace GameServer
                 { "boss.php/Fight", BossActions.Fight },
                 { "legion.php/GetUserLegion", LegionActions.GetUserLegion },
                 { "deposit.php/GetPayInfo", DepositActions.GetPayInfo },
+                { "ticket.php/GetTicket", TicketActions.GetTicket },
+                { "ticket.php/ReadTicket", TicketActions.ReadTicket },
+                { "ticket.php/DelTicket", TicketActions.DelTicket },
+                { "ticket.php/DelTicketAll", TicketActions.DelTicketAll },
+                { "ticket.php/SetTicket", TicketActions.SetTicket },
             };
     }
 }
