@@ -1,11 +1,13 @@
 // Stand-in for the Unity engine: Resources.Load over the game's Resources folder. A text file gives
 // a TextAsset, an image path (under Imgs/ or asked for as a texture) a blank Texture2D, and a prefab
 // path a prefab built from the script named like its last segment: no prefab or scene files exist.
+// A GameObject field named m_obj<Script>Prefab holds the prefab of that script.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace UnityEngine
 {
@@ -192,7 +194,14 @@ namespace UnityEngine
             child.m_buildsComponents = true;
             child.transform.SetParentRaw(parent.transform);
             if (type == typeof(GameObject))
+            {
+                // A prefab field (m_obj<Script>Prefab) holds the prefab of that script.
+                Match prefab = Regex.Match(name, "^m_p?obj(\\w+)Prefab$");
+                Type script = prefab.Success ? FindScript(prefab.Groups[1].Value) : null;
+                if (script != null && !building.Contains(script))
+                    Build(child, script, building);
                 return child;
+            }
             if (type == typeof(Transform))
                 return child.transform;
             return Build(child, type, building);
