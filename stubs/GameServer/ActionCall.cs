@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public sealed class ActionCall
     {

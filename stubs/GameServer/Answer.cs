@@ -3,7 +3,7 @@
 using System;
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class Answer
     {

@@ -1,7 +1,7 @@
 // Stand-in for the game's servers: small helpers to read seed and answer JSON.
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class Json
     {

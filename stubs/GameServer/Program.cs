@@ -4,7 +4,7 @@ using System;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Hosting;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class Program
     {

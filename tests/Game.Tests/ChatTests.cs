@@ -8,7 +8,7 @@ using Xunit;
 public class ChatTests : IClassFixture<ServerFixture>, IDisposable
 {
     private readonly ServerFixture m_server;
-    private readonly GameServer.ChatServer m_chat = GameServer.ChatServer.Start(0);
+    private readonly ServerStandIn.ChatServer m_chat = ServerStandIn.ChatServer.Start(0);
 
     public ChatTests(ServerFixture server)
     {

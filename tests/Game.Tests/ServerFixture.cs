@@ -4,11 +4,11 @@ using Microsoft.AspNetCore.Builder;
 
 public class ServerFixture : IDisposable
 {
-    private readonly WebApplication m_app = GameServer.StandInServer.Start("http://127.0.0.1:0");
+    private readonly WebApplication m_app = ServerStandIn.StandInServer.Start("http://127.0.0.1:0");
 
     public string Url
     {
-        get { return GameServer.StandInServer.Address(m_app) + "/"; }
+        get { return ServerStandIn.StandInServer.Address(m_app) + "/"; }
     }
 
     /// Boots the game with every server URL pointing at this server.
@@ -21,6 +21,6 @@ public class ServerFixture : IDisposable
 
     public void Dispose()
     {
-        GameServer.StandInServer.Stop(m_app);
+        ServerStandIn.StandInServer.Stop(m_app);
     }
 }

@@ -7,7 +7,7 @@
 using System;
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class BossActions
     {

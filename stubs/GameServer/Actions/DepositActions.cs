@@ -6,7 +6,7 @@
 // only with MonthCard=1. No session is needed (some channels ask the master URL).
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class DepositActions
     {

@@ -4,7 +4,7 @@
 // for a player in none.
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class LegionActions
     {

@@ -6,7 +6,7 @@
 // its kept login key.
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class LoginActions
     {

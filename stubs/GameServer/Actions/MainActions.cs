@@ -10,7 +10,7 @@
 //   Thieves, CardGroup, Cards and Runes.
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class MainActions
     {

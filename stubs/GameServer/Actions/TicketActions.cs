@@ -8,7 +8,7 @@ using System;
 using System.Linq;
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class TicketActions
     {

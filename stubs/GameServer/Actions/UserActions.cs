@@ -9,7 +9,7 @@
 // background (BackGround, 0 when none).
 using System.Text.Json.Nodes;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public static class UserActions
     {

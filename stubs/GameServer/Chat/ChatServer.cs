@@ -14,7 +14,7 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
-namespace GameServer
+namespace ServerStandIn
 {
     public sealed class ChatServer
     {
