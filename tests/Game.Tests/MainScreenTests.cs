@@ -10,23 +10,6 @@ public class MainScreenTests : IClassFixture<ServerFixture>
         m_server = server;
     }
 
-    /// Logs the seeded spp account in on the game server and goes to the main screen, as the login
-    /// screen does after a login.
-    private MainInterface EnterMainScreen(string puid)
-    {
-        m_server.Boot();
-        Singleton<GuideSystem>.Instance.Clear();
-        bool loggedIn = false;
-        WWWForm form = new WWWForm();
-        form.AddField("PUID", puid);
-        form.AddField("PSign", "spp-sign-" + puid);
-        HttpClient.Instance.Request("login.php?do=SppLogin", form, ret => loggedIn = ret.Success);
-        TestGame.Until(() => loggedIn);
-        GameClient.Instance.LoadScene("update");
-        TestGame.Until(() => UISystem.Instance.IsRootLayer("MainInterface") && !UISystem.Instance.IsLoading);
-        return UISystem.Instance.Root.GetComponent<MainInterface>();
-    }
-
     private static StepDialog GuideDialog()
     {
         foreach (StepDialog dialog in UISystem.Instance.uiRoot.GetComponentsInChildren<StepDialog>())
@@ -37,7 +20,7 @@ public class MainScreenTests : IClassFixture<ServerFixture>
     [Fact]
     public void EnteringFillsUserDataEndsLoadingAndRefreshAsksAgain()
     {
-        MainInterface main = EnterMainScreen("900001");
+        MainInterface main = m_server.EnterMainScreen("900001");
 
         Assert.Equal("Alice", UserData.Instance.Info.NickName);
         Assert.Equal(1, UserData.Instance.Legion.LegionID);
@@ -55,7 +38,7 @@ public class MainScreenTests : IClassFixture<ServerFixture>
     {
         // The tutorial changes the player's step on the server: a server of its own.
         using ServerFixture server = m_server = new ServerFixture();
-        EnterMainScreen("900002");
+        m_server.EnterMainScreen("900002");
         TestGame.Until(() => GuideDialog() != null);
         Assert.Equal("Welcome! Let me show you how battles work.", GuideDialog().m_labelText.text);
 
@@ -85,7 +68,7 @@ public class MainScreenTests : IClassFixture<ServerFixture>
         TestGame.Until(() => !Singleton<GuideSystem>.Instance.InAnyGuide);
 
         // The server kept the step: entering again starts the next guide, not guide 1.
-        EnterMainScreen("900002");
+        m_server.EnterMainScreen("900002");
         Assert.Equal(18, UserData.Instance.Info.GetFreshStep("1"));
         Assert.True(Singleton<GuideSystem>.Instance.InGuide("2"));
     }
@@ -97,19 +80,10 @@ public class MainScreenTests : IClassFixture<ServerFixture>
         return UISystem.Instance.Top.name;
     }
 
-    /// The main screen of a player with no guide, once it has shown the activities by itself.
-    private MainInterface MainScreenWithoutActivities()
-    {
-        MainInterface main = EnterMainScreen("900001");
-        TestGame.Until(() => UISystem.Instance.Top.name == "ActivityInterface");
-        UISystem.Instance.BacktoRoot();
-        return main;
-    }
-
     [Fact]
     public void ButtonsOpenTheirScreensAndBuildingsOnlyFromTheirLevel()
     {
-        MainInterface main = MainScreenWithoutActivities();
+        MainInterface main = m_server.MainScreenWithoutActivities();
         string[,] screens =
         {
             { "OnShop", "UIStore" }, { "OnMenu", "GameMenu_en" }, { "OnClickActivity", "ActivityInterface" },
@@ -150,7 +124,7 @@ public class MainScreenTests : IClassFixture<ServerFixture>
     [Fact]
     public void GameMenuOpensMailHelpAndRunesAndGoesBack()
     {
-        MainInterface main = MainScreenWithoutActivities();
+        MainInterface main = m_server.MainScreenWithoutActivities();
         Tap(main, "OnMenu");
         GameObject menu = UISystem.Instance.Top;
         Assert.NotNull(menu.GetComponent<GameMenu>());
@@ -167,7 +141,7 @@ public class MainScreenTests : IClassFixture<ServerFixture>
     [Fact]
     public void AutoBossFightsWhenTheBossIsUpThenWaits()
     {
-        MainInterface main = MainScreenWithoutActivities();
+        MainInterface main = m_server.MainScreenWithoutActivities();
         UserSettings.AutoBoss = true;
         Tap(main, "OnClickBossWar");
         BossWar war = UISystem.Instance.Top.GetComponent<BossWar>();
@@ -182,7 +156,7 @@ public class MainScreenTests : IClassFixture<ServerFixture>
     [Fact]
     public void ChargePanelsOpenAndTheGiftPlaysOnceAtATime()
     {
-        MainInterface main = MainScreenWithoutActivities();
+        MainInterface main = m_server.MainScreenWithoutActivities();
         Tap(main, "OnClickSideBtn");
         // The seeded player has charged, so the first-charge panel that holds it stays hidden.
         Assert.False(main.m_pobjRechargePanel.activeSelf);
