@@ -46,6 +46,8 @@ public class GameClient : MonoBehaviour
     public bool m_bConnectTcp;
     public bool m_bGuideStepSimulate;
     public System.DateTime ServerTime = System.DateTime.Now;
+    // Set when a channel SDK's own login screen logged the player in (masterLoginCallback).
+    public bool LogoutBySDK;
 
     private PlatformPlugin m_pobjPlugPlatform;
 
@@ -145,6 +147,26 @@ public class GameClient : MonoBehaviour
         LoadConfig();
         FunctionCtlSystem.Init();
         UISystem.Instance.CreateLayer("LoginRegister/LoginRegisterUI");
+        NextTick(OnLoginScreenUp);
+    }
+
+    /// <summary>
+    /// Once the login screen is up: the passport service's server list (spp and passport logins) and
+    /// the online config.
+    /// </summary>
+    private void OnLoginScreenUp()
+    {
+        if (!isMaster)
+            Renbemex.SPP.Init(m_strPassPortLoginURL, UDID, m_strClientType, m_strGameName, m_strLocale, m_strOrigin);
+        Singleton<OnlineConfig>.Instance.Refresh();
+    }
+
+    /// <summary>
+    /// Starts the Umeng analytics with the client's channel.
+    /// </summary>
+    public void InitUmeng()
+    {
+        Umeng.Analytics.StartWithAppKeyAndChannelId("YOUR_UMENG_APP_KEY", m_strUmengChannel);
     }
 
     /// <summary>

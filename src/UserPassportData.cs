@@ -66,7 +66,8 @@ public static class UserPassportData
     public static string Uid { get { return GameClient.Instance.isSpp ? m_spp_info.PUID : User("Uid"); } }
     public static string Uin { get { return User("Uin"); } }
     public static string UserName { get { return User("UserName"); } }
-    public static string Plat { get { return User("Plat"); } }
+    // Before the first channel login nothing is kept: the plat is the client's origin.
+    public static string Plat { get { string plat = User("Plat"); return plat.Length > 0 ? plat : GameClient.Instance.m_strOrigin; } }
     public static string Key { get { return User("Key"); } }
     public static string Timestamp { get { return User("Timestamp"); } }
     public static string Ppsign { get { return User("Ppsign"); } }

@@ -41,6 +41,12 @@ namespace ServerStandIn
             return m_context.Request.Query[name].ToString();
         }
 
+        /// The address the request came to, "http://host:port/": every game server of the lists is this one.
+        public string Host
+        {
+            get { return m_context.Request.Scheme + "://" + m_context.Request.Host + "/"; }
+        }
+
         /// The player of the request's session, or null when it has no valid session.
         public JsonObject Player
         {

@@ -1,4 +1,5 @@
-// Stand-in for the game's servers: the actions served, keyed by "<name>.php/<do>".
+// Stand-in for the game's servers: the actions served, keyed by "<name>.php/<do>", and for the
+// passport service "httpService.do/<action>".
 // Adding an action: a static method `JsonObject X(ActionCall call)` in a file under Actions/, and
 // one line here.
 using System;
@@ -15,6 +16,14 @@ namespace ServerStandIn
                 { "login.php/SppLogin", LoginActions.SppLogin },
                 { "login.php/MpLogin", LoginActions.MpLogin },
                 { "login.php/PassportLogin", LoginActions.PassportLogin },
+                { "login.php/cdnurl", LoginActions.CdnUrl },
+                { "httpService.do/serverlist", PassportActions.ServerList },
+                { "httpService.do/udidlogin", PassportActions.UdidLogin },
+                { "httpService.do/register", PassportActions.Register },
+                { "httpService.do/findpassword", PassportActions.FindPassword },
+                { "mpassport.php/Plogin", MasterActions.Plogin },
+                { "mpassport.php/Pselect", MasterActions.Pselect },
+                { "mpassport.php/Pcheck", MasterActions.Pcheck },
                 { "user.php/GetUserinfo", UserActions.GetUserinfo },
                 { "user.php/EditFresh", UserActions.EditFresh },
                 { "user.php/EditLostPoint", UserActions.EditLostPoint },

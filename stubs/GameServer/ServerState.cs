@@ -62,6 +62,13 @@ namespace ServerStandIn
             return player;
         }
 
+        /// One more than the largest number in that field of the list, or first for an empty list.
+        public string NextId(string list, string field, int first)
+        {
+            return (1 + List(list).Select(n => int.TryParse(Json.Str(n.AsObject(), field), out int id) ? id : 0)
+                                  .DefaultIfEmpty(first - 1).Max()).ToString();
+        }
+
         public string NewSession(string uid)
         {
             string id = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();

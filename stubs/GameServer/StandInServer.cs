@@ -54,7 +54,8 @@ namespace ServerStandIn
         }
 
         /// `.../online_config.txt` serves the online config; `.../<name>.php?do=<Action>` runs the action
-        /// "<name>.php/<Action>" of ActionTable. Only the last path segment counts.
+        /// "<name>.php/<Action>" of ActionTable, and `.../<name>.do` the action "<name>.do/<posted action>".
+        /// Only the last path segment counts.
         private static async Task Handle(HttpContext context, ServerState state)
         {
             string file = context.Request.Path.Value ?? string.Empty;
@@ -66,9 +67,10 @@ namespace ServerStandIn
                 return;
             }
 
-            string action = file + "/" + context.Request.Query["do"];
+            ActionCall call = await ActionCall.Read(context, state);
+            string action = file + "/" + (file.EndsWith(".do") ? call.Field("action") : context.Request.Query["do"].ToString());
             Func<ActionCall, System.Text.Json.Nodes.JsonObject> handler;
-            if (!file.EndsWith(".php") || !ActionTable.Actions.TryGetValue(action, out handler))
+            if (!(file.EndsWith(".php") || file.EndsWith(".do")) || !ActionTable.Actions.TryGetValue(action, out handler))
             {
                 Console.Error.WriteLine("[stand-in server] no action " + action);
                 context.Response.StatusCode = 404;
@@ -76,7 +78,6 @@ namespace ServerStandIn
                 return;
             }
 
-            ActionCall call = await ActionCall.Read(context, state);
             System.Text.Json.Nodes.JsonObject answer;
             lock (state)
                 answer = handler(call);

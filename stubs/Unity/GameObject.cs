@@ -147,9 +147,16 @@ namespace UnityEngine
             foreach (Component c in m_components)
                 if (type.IsInstanceOfType(c) && !c.m_destroyed)
                     return c;
-            if (m_buildsComponents && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            if (m_buildsComponents && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !HoldsOtherScript(type))
                 return Resources.AddBuilt(this, type);
             return null;
+        }
+
+        /// An object built from one of the game's scripts holds no other one: asking for another
+        /// answers null, as on a prefab that does not hold it.
+        private bool HoldsOtherScript(Type type)
+        {
+            return Resources.IsGameScript(type) && m_components.Exists(c => Resources.IsGameScript(c.GetType()) && !c.m_destroyed);
         }
 
         public Component GetComponent(string type)
@@ -158,7 +165,7 @@ namespace UnityEngine
                 if (c.GetType().Name == type && !c.m_destroyed)
                     return c;
             Type script = m_buildsComponents ? Resources.FindScript(type) : null;
-            return script != null ? Resources.AddBuilt(this, script) : null;
+            return script != null && !HoldsOtherScript(script) ? Resources.AddBuilt(this, script) : null;
         }
 
         public T[] GetComponents<T>()

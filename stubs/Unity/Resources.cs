@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources.Load over the game's Resources folder. A text file gives
 // a TextAsset, an image path (under Imgs/ or asked for as a texture) a blank Texture2D, and a prefab
 // path a prefab built from the script named like its last segment: no prefab or scene files exist.
-// A GameObject field named m_obj<Script>Prefab holds the prefab of that script.
+// A GameObject field named m_obj<Script>Prefab holds the prefab of that script. The few prefabs whose
+// script is named otherwise are listed in s_prefabScripts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +52,10 @@ namespace UnityEngine
     {
         private static string s_root;
         private static readonly Dictionary<string, Type> s_scripts = new Dictionary<string, Type>();
+        private static readonly Dictionary<string, string> s_prefabScripts = new Dictionary<string, string>
+        {
+            { "AccountLogin", "AccountLogin_Login" },
+        };
 
         /// The Resources folder: Resources/ beside the program, or the nearest one above it.
         public static string Root
@@ -96,7 +101,8 @@ namespace UnityEngine
                 return null;
             GameObject prefab = new GameObject(last, false);
             prefab.m_buildsComponents = true;
-            Type script = FindScript(last);
+            string named;
+            Type script = FindScript(s_prefabScripts.TryGetValue(last, out named) ? named : last);
             if (script != null)
                 Build(prefab, script, new HashSet<Type>());
             return prefab;
@@ -181,6 +187,12 @@ namespace UnityEngine
             }
             building.Remove(script);
             return c;
+        }
+
+        /// A script of the game's own, not of the engine or NGUI.
+        internal static bool IsGameScript(Type type)
+        {
+            return typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(MonoBehaviour).Assembly;
         }
 
         private static bool IsPart(Type type)

@@ -54,6 +54,12 @@ namespace ServerStandIn
             return LogIn(call, call.State.Player(Json.Str(account, "Uid")));
         }
 
+        /// data {"cdnurl"}: where the client's resource updates are (AccountLogin_Register.Flashback).
+        public static JsonObject CdnUrl(ActionCall call)
+        {
+            return Answer.Ok(new JsonObject { ["cdnurl"] = call.Host + "res/" });
+        }
+
         private static JsonObject LogIn(ActionCall call, JsonObject player)
         {
             if (player == null)
