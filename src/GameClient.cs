@@ -45,6 +45,8 @@ public class GameClient : MonoBehaviour
     public bool IsLocalTest;
     public bool m_bConnectTcp;
     public bool m_bGuideStepSimulate;
+    // Whether a drawn card of four stars or more offers to share it (settings key "share").
+    public bool m_bShare;
     public System.DateTime ServerTime = System.DateTime.Now;
 
     private PlatformPlugin m_pobjPlugPlatform;
@@ -170,6 +172,7 @@ public class GameClient : MonoBehaviour
         m_strPleasureGroundURL = config["pleasureGroundURL"].ToString();
         m_strChatHost = config["chatHost"].ToString();
         m_n32ChatPort = int.Parse(config["chatPort"].ToString());
+        m_bShare = config.Contains("share") && (bool)config["share"];
         configLoaded = true;
         DebugLog.Log("GameClient: settings loaded, login " + m_eLoginEngry + ", platform " + m_ePlatform + ", language " + m_strLanguage);
     }
