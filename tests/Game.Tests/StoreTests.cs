@@ -141,6 +141,13 @@ public class StoreTests : IClassFixture<ServerFixture>
         result.SendMessage("OnGUIContinueBuy");
         TestGame.Until(() => Top.name == "UIStore" && !UISystem.Instance.IsLoading);
         Assert.Equal("Not enough coins.", Tap(Element(store, "1"), "OnClick").GetComponent<Alpha_MsgBox>().m_labelInfo.text);
+        Top.SendMessage("OnClickOK");
+
+        // Too few coins known to the client: the box at once, without asking the server.
+        UserData.Instance.Info.Coins = 999;
+        Element(store, "1").SendMessage("OnClick");
+        Assert.Equal("Not enough coins.", Top.GetComponent<Alpha_MsgBox>().m_labelInfo.text);
+        Assert.False(UISystem.Instance.IsLoading);
     }
 
     [Fact]
