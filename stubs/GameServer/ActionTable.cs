@@ -23,6 +23,7 @@ namespace ServerStandIn
                 { "card.php/GetCardGroup", call => UserActions.PlayerField(call, "CardGroup") },
                 { "card.php/GetUserCards", call => UserActions.PlayerField(call, "Cards") },
                 { "rune.php/GetUserRunes", call => UserActions.PlayerField(call, "Runes") },
+                { "rune.php/GetUserRuneIds", RuneActions.GetUserRuneIds },
                 { "activity.php/ActivityInfo", MainActions.ActivityInfo },
                 { "shop.php/GetWelfare", MainActions.GetWelfare },
                 { "freecard.php/CheckStatus", MainActions.CheckFreeCard },
