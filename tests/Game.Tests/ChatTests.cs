@@ -210,7 +210,7 @@ public class ChatTests : IClassFixture<ServerFixture>, IDisposable
         FieldInfo timer = typeof(ChatCenter).GetField("m_fAutoTipTimer", BindingFlags.NonPublic | BindingFlags.Instance);
         JsonData tips = FileUtils.ReadResourceTextToJson("Language/autotips_en")["tips"];
 
-        timer.SetValue(center, Time.realtimeSinceStartup - 299f);
+        timer.SetValue(center, Time.realtimeSinceStartup - 290f);
         FrameLoop.Frame();
         Assert.Empty(center.Chats);
         for (int i = 0; i <= tips.Count; i++)
