@@ -13,6 +13,7 @@ public static class TestGame
         FrameLoop.Reset();
         UserData.Instance.Info = null;
         UserData.Instance.Legion = null;
+        MainInterface.s_IsCompletionFlash = true;
         Application.platform = platform;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         GameClient client = new GameObject("GameClient").AddComponent<GameClient>();
