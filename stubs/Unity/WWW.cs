@@ -19,6 +19,9 @@ namespace UnityEngine
         };
 
         private readonly string m_url;
+        // As in Unity, an answer shows from the frame after the request, never inside the frame
+        // that made it.
+        private readonly int m_frame = Time.frameCount;
         private volatile bool m_done;
         private string m_error;
         private byte[] m_bytes = new byte[0];
@@ -98,22 +101,22 @@ namespace UnityEngine
 
         public bool isDone
         {
-            get { return m_done; }
+            get { return m_done && Time.frameCount > m_frame; }
         }
 
         public float progress
         {
-            get { return m_done ? 1f : 0f; }
+            get { return isDone ? 1f : 0f; }
         }
 
         public string error
         {
-            get { return m_done ? m_error : null; }
+            get { return isDone ? m_error : null; }
         }
 
         public byte[] bytes
         {
-            get { return m_done ? m_bytes : new byte[0]; }
+            get { return isDone ? m_bytes : new byte[0]; }
         }
 
         public string text
@@ -123,7 +126,7 @@ namespace UnityEngine
 
         public Dictionary<string, string> responseHeaders
         {
-            get { return m_done ? m_headers : new Dictionary<string, string>(); }
+            get { return isDone ? m_headers : new Dictionary<string, string>(); }
         }
 
         /// A blank image: there is no renderer.
