@@ -38,6 +38,11 @@ public class GameClient : MonoBehaviour
     public string m_strPleasureGroundURL = string.Empty;
     public string m_strChatHost = string.Empty;
     public int m_n32ChatPort;
+    // The pay platform's product list and pay page (the web pay of the recharge screen), and the
+    // card-pay (yeepay) gateway that pay_request.php and pay_result.php are asked of.
+    public string m_strALIPayListUrl = string.Empty;
+    public string m_strAliDoPayUrl = string.Empty;
+    public string m_strYeePayUrl = string.Empty;
 
     // Debug switches of the settings: a local test skips the main screen's login requests,
     // m_bConnectTcp connects the chat in the editor too, and m_bGuideStepSimulate lets the tutorial
@@ -170,8 +175,19 @@ public class GameClient : MonoBehaviour
         m_strPleasureGroundURL = config["pleasureGroundURL"].ToString();
         m_strChatHost = config["chatHost"].ToString();
         m_n32ChatPort = int.Parse(config["chatPort"].ToString());
+        m_strALIPayListUrl = config["aliPayListURL"].ToString();
+        m_strAliDoPayUrl = config["aliDoPayURL"].ToString();
+        m_strYeePayUrl = config["yeePayURL"].ToString();
         configLoaded = true;
         DebugLog.Log("GameClient: settings loaded, login " + m_eLoginEngry + ", platform " + m_ePlatform + ", language " + m_strLanguage);
+    }
+
+    /// <summary>
+    /// After a channel's pay reply: asks for the user info again, whose answer shows the cash.
+    /// </summary>
+    public void payBackRefreshUserInfo()
+    {
+        UserData.Instance.RequestUserInfo();
     }
 
     /// <summary>

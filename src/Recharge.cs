@@ -2200,7 +2200,7 @@ public class Recharge : MonoBehaviour {
 		UISystem.Instance.ShowLoading(this.gameObject);
 		string translion_id = string.Empty;
 		translion_id = "HY-DROID-CHS";
-		string post_url = "http://pay.gateway.example/channels/yeepay/pay_request.php" + 
+		string post_url = GameClient.Instance.m_strYeePayUrl + "pay_request.php" + 
 			"?lng=" + Singleton<LanguageSystem>.Instance.CurrentLanguage + 
 			"&product_id=" + translion_id +
 			"&user_id=" + UserData.Instance.Info.UID + 
@@ -2219,7 +2219,7 @@ public class Recharge : MonoBehaviour {
 	
 	private void CheckYEEPAYStatus()
 	{
-		string get_url = "http://pay.gateway.example/channels/yeepay/pay_result.php" + "?t=code";
+		string get_url = GameClient.Instance.m_strYeePayUrl + "pay_result.php" + "?t=code";
 		HttpClient.Instance.RequestUrl(get_url, new HttpClient.OnGet(OnCheckYEEPAYStatus));
 	}
 	

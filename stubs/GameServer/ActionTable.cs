@@ -31,11 +31,21 @@ namespace ServerStandIn
                 { "boss.php/Fight", BossActions.Fight },
                 { "legion.php/GetUserLegion", LegionActions.GetUserLegion },
                 { "deposit.php/GetPayInfo", DepositActions.GetPayInfo },
+                { "mpassport.php/CommPlatBillno", DepositActions.CommPlatBillno },
+                { "alipay.php/GetPayList", PayGatewayActions.GetPayList },
+                { "pay_request.php/", PayGatewayActions.YeepayRequest },
+                { "pay_result.php/", PayGatewayActions.YeepayResult },
                 { "ticket.php/GetTicket", TicketActions.GetTicket },
                 { "ticket.php/ReadTicket", TicketActions.ReadTicket },
                 { "ticket.php/DelTicket", TicketActions.DelTicket },
                 { "ticket.php/DelTicketAll", TicketActions.DelTicketAll },
                 { "ticket.php/SetTicket", TicketActions.SetTicket },
             };
+
+        /// The pay platforms' actions, which answer plain JSON, never gzipped.
+        public static readonly HashSet<string> Plain = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "alipay.php/GetPayList", "pay_request.php/", "pay_result.php/"
+        };
     }
 }

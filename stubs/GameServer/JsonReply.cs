@@ -1,5 +1,5 @@
 // Stand-in for the game's servers: writes an answer as JSON; answers over 256 bytes are gzipped with
-// Content-Encoding: gzip, which the client unpacks itself (HttpClient.Process).
+// Content-Encoding: gzip, which the client unpacks itself (HttpClient.Process), unless told not to.
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -13,10 +13,10 @@ namespace ServerStandIn
     {
         public const int GzipAbove = 256;
 
-        public static async Task Write(HttpContext context, JsonNode answer)
+        public static async Task Write(HttpContext context, JsonNode answer, bool mayGzip = true)
         {
             byte[] body = Encoding.UTF8.GetBytes(answer.ToJsonString());
-            if (body.Length > GzipAbove)
+            if (mayGzip && body.Length > GzipAbove)
             {
                 MemoryStream packed = new MemoryStream();
                 using (GZipStream gzip = new GZipStream(packed, CompressionLevel.Optimal))

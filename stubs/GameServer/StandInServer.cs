@@ -81,7 +81,7 @@ namespace ServerStandIn
             lock (state)
                 answer = handler(call);
             call.WriteSessionCookie();
-            await JsonReply.Write(context, answer);
+            await JsonReply.Write(context, answer, !ActionTable.Plain.Contains(action));
         }
     }
 }

@@ -198,7 +198,7 @@ public class ChatTests : IClassFixture<ServerFixture>, IDisposable
             + "<a href=\"event:user_100001\"><u>Alice</u></a> gets <a href=\"event:card_9\"><u>[Iron Dragon]</u></a> for 500 honor.\n"
             + "<a href=\"event:user_100002\"><u>Bob</u></a> gets <a href=\"event:card_6\"><u>[Thunder]</u></a> for 300 honor.\n"
             + "<a href=\"event:user_100003\"><u>Carol</u></a> gets 1000 gold for 100 honor.\n"
-            + "<a href=\"event:user_100002\"><u>Bob</u></a> struck the last blow and gets cash x50.", chat.content);
+            + "<a href=\"event:user_100002\"><u>Bob</u></a> struck the last blow and gets Cash 50.", chat.content);
     }
 
     [Fact]
