@@ -155,12 +155,15 @@ public static class Program
         string text = words.Length > 1 ? words[1] : string.Empty;
         UIInput input = go != null ? First(go.GetComponents<UIInput>()) : null;
         UILabel label = go != null ? First(go.GetComponents<UILabel>()) : null;
+        UIPopupList popup = go != null ? First(go.GetComponents<UIPopupList>()) : null;
         if (input != null)
             input.text = text;
+        else if (popup != null && popup.items.Contains(text))
+            popup.selection = text;
         else if (label != null)
             label.text = text;
         else
-            Console.WriteLine("set: no input or label at " + words[0]);
+            Console.WriteLine("set: no input, label or popup item at " + words[0]);
     }
 
     private static T First<T>(T[] items) where T : class

@@ -104,6 +104,7 @@ public class RechargeTests : IClassFixture<ServerFixture>
         Assert.Equal(new[] { "SZX||", "SNDACARD||", "JUNNET||", "ZHENGTU||", "UNICOM||", "QQCARD||" }, Goods(recharge));
         Assert.True(menus.m_menus[1].m_objSelected.activeSelf && !menus.m_menus[0].m_objSelected.activeSelf);
         menus.m_goods[1].SendMessage("OnClick");
+        Assert.Equal("SNDACARD|| *", Goods(recharge)[1]);
         menus.SendMessage("OnClickNextPage");
         menus.SendMessage("OnClickNextPage");
         Assert.Equal(new[] { "ZONGYOU||", "TIANHONG||" }, Goods(recharge));
@@ -194,7 +195,7 @@ public class RechargeTests : IClassFixture<ServerFixture>
         Assert.Equal("Payment failed.", TopMessage());
         UISystem.Instance.Backward(UISystem.Instance.Top);
 
-        // No amount picked: the gateway refuses the order at once.
+        // No amount picked: the gateway refuses the order, answered before any result is asked.
         recharge.m_pobjPopupList.selection = null;
         recharge.SendMessage("GetYiBaoPrice");
         CardForm(recharge, 1);
