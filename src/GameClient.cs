@@ -50,6 +50,8 @@ public class GameClient : MonoBehaviour
     public bool IsLocalTest;
     public bool m_bConnectTcp;
     public bool m_bGuideStepSimulate;
+    // Whether a drawn card of four stars or more offers to share it (settings key "share").
+    public bool m_bShare;
     public System.DateTime ServerTime = System.DateTime.Now;
 
     private PlatformPlugin m_pobjPlugPlatform;
@@ -178,6 +180,7 @@ public class GameClient : MonoBehaviour
         m_strALIPayListUrl = config["aliPayListURL"].ToString();
         m_strAliDoPayUrl = config["aliDoPayURL"].ToString();
         m_strYeePayUrl = config["yeePayURL"].ToString();
+        m_bShare = config.Contains("share") && (bool)config["share"];
         configLoaded = true;
         DebugLog.Log("GameClient: settings loaded, login " + m_eLoginEngry + ", platform " + m_ePlatform + ", language " + m_strLanguage);
     }
