@@ -37,6 +37,7 @@ namespace ServerStandIn
                 { "deposit.php/GetPayInfo", DepositActions.GetPayInfo },
                 { "mpassport.php/CommPlatBillno", DepositActions.CommPlatBillno },
                 { "alipay.php/GetPayList", PayGatewayActions.GetPayList },
+                { "alipay_pay.php/", call => Answer.Error("unpaid: no payment is taken here") },
                 { "pay_request.php/", PayGatewayActions.YeepayRequest },
                 { "pay_result.php/", PayGatewayActions.YeepayResult },
                 { "ticket.php/GetTicket", TicketActions.GetTicket },

@@ -1,6 +1,7 @@
 // Stand-in for the pay platforms that the recharge screen asks itself, outside the game server
 // (client.txt's aliPayListURL and yeePayURL point here). They answer plain JSON, never gzipped, as
 // Recharge reads the pay list's text as it comes.
+// alipay_pay.php, the pay page (aliDoPayURL) that the device's web view opens, takes no payment.
 // alipay.php?do=GetPayList: {"code":"0","obj":{"plist":[{id, price, gem, unit, monthcard}]}} from the
 // seed's products (price = Memory, gem = Cash, monthcard = ptype, else 0).
 // pay_request.php, the card-pay gateway (fields frp_id, cardAmt, serial, password, user_id, ...): a
