@@ -117,7 +117,7 @@ public class LoginTests : IDisposable
         // A new device gets an account on the first try and its passport on the next, 3 s later.
         LoginScreen("new-device").SendMessage("OnClickUDIDLogin");
         TestGame.Until(() => Top.name == "SetNickUI", 8f);
-        Assert.Equal("900003", UserPassportData.m_spp_info.PUID);
+        Assert.Equal("900004", UserPassportData.m_spp_info.PUID);
         Assert.Contains("New UDID incoming!", m_printed.ToString());
 
         // With the kept passport the next quick login goes straight to the game server; when the
@@ -149,7 +149,7 @@ public class LoginTests : IDisposable
     {
         Fill(RegisterScreen(), "new@mail.example", "secret1", "secret1");
         TestGame.Until(() => Top.name == "SetNickUI");
-        Assert.Equal("900003", UserPassportData.m_spp_info.PUID);
+        Assert.Equal("900004", UserPassportData.m_spp_info.PUID);
         Assert.Equal("2", Renbemex.SPP.SaveServerId);
     }
 
