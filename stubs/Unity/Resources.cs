@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources.Load over the game's Resources folder. A text file gives
 // a TextAsset, an image path (under Imgs/ or asked for as a texture) a blank Texture2D, and a prefab
 // path a prefab built from the script named like its last segment: no prefab or scene files exist.
-// A GameObject field named m_obj<Script>Prefab holds the prefab of that script. The few prefabs whose
+// A GameObject field named m_obj<Script>Prefab holds a prefab asset of that script, not a child of the
+// object. The few prefabs whose
 // script is named otherwise are listed in s_prefabScripts.
 using System;
 using System.Collections.Generic;
@@ -204,16 +205,18 @@ namespace UnityEngine
         {
             GameObject child = new GameObject(name, false);
             child.m_buildsComponents = true;
-            child.transform.SetParentRaw(parent.transform);
-            if (type == typeof(GameObject))
+            // A prefab field (m_obj<Script>Prefab) holds a prefab asset of that script, outside the tree.
+            Match prefab = Regex.Match(name, "^m_p?obj(\\w+)Prefab$");
+            if (type == typeof(GameObject) && prefab.Success)
             {
-                // A prefab field (m_obj<Script>Prefab) holds the prefab of that script.
-                Match prefab = Regex.Match(name, "^m_p?obj(\\w+)Prefab$");
-                Type script = prefab.Success ? FindScript(prefab.Groups[1].Value) : null;
+                Type script = FindScript(prefab.Groups[1].Value);
                 if (script != null && !building.Contains(script))
                     Build(child, script, building);
                 return child;
             }
+            child.transform.SetParentRaw(parent.transform);
+            if (type == typeof(GameObject))
+                return child;
             if (type == typeof(Transform))
                 return child.transform;
             return Build(child, type, building);
