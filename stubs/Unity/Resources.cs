@@ -2,8 +2,7 @@
 // a TextAsset, an image path (under Imgs/ or asked for as a texture) a blank Texture2D, and a prefab
 // path a prefab built from the script named like its last segment: no prefab or scene files exist.
 // A GameObject field named m_obj<Script>Prefab holds a prefab asset of that script, not a child of the
-// object. The few prefabs whose
-// script is named otherwise are listed in s_prefabScripts.
+// object. The few prefabs whose script is named otherwise are listed in s_prefabScripts.
 using System;
 using System.Collections.Generic;
 using System.IO;
