@@ -27,10 +27,10 @@ public class UserInfo
 
     public UserInfo(JsonData data)
     {
-        UID = Str(data, "Uid");
-        UserName = Str(data, "UserName");
-        NickName = Str(data, "NickName");
-        InviteCode = Str(data, "InviteCode");
+        UID = data.Field("Uid");
+        UserName = data.Field("UserName");
+        NickName = data.Field("NickName");
+        InviteCode = data.Field("InviteCode");
         Sex = Int(data, "Sex");
         Level = Int(data, "Level");
         Coins = Int(data, "Coins");
@@ -48,15 +48,10 @@ public class UserInfo
         m_FreshStep = data.Contains("FreshStep") ? data["FreshStep"] : new JsonData();
     }
 
-    private static string Str(JsonData data, string key)
-    {
-        return data.Contains(key) && data[key] != null ? data[key].ToString() : string.Empty;
-    }
-
     private static int Int(JsonData data, string key)
     {
         int value;
-        return int.TryParse(Str(data, key), out value) ? value : 0;
+        return int.TryParse(data.Field(key), out value) ? value : 0;
     }
 
     /// <summary>

@@ -22,10 +22,10 @@ public static class UserPassportData
             JsonData spp = Load("SPP_User");
             return new SppInfo
             {
-                PUID = Field(spp, "PUID"),
-                PSign = Field(spp, "PSign"),
-                PTime = Field(spp, "PTime"),
-                PWSign = Field(spp, "PWSign")
+                PUID = spp.Field("PUID"),
+                PSign = spp.Field("PSign"),
+                PTime = spp.Field("PTime"),
+                PWSign = spp.Field("PWSign")
             };
         }
     }
@@ -46,20 +46,15 @@ public static class UserPassportData
         return string.IsNullOrEmpty(str) ? null : JsonMapper.ToObject(str);
     }
 
-    private static string Field(JsonData data, string key)
-    {
-        return data != null && data.Contains(key) && data[key] != null ? data[key].ToString() : string.Empty;
-    }
-
     private static string User(string key)
     {
-        return Field(Load(UserKey), key);
+        return Load(UserKey).Field(key);
     }
 
     private static string Server(string masterKey, string passportKey)
     {
         if (GameClient.Instance.isMaster)
-            return Field(Load("Master_Server"), masterKey);
+            return Load("Master_Server").Field(masterKey);
         return User(passportKey);
     }
 
