@@ -28,6 +28,10 @@ public abstract class ChannelSDK<T> : MonoBehaviour where T : ChannelSDK<T>
 	/// The latest Login, Logout or Pay callback; a newer request replaces an unanswered one.
 	/// </summary>
 	CallbackInt m_pfunCallback;
+	/// <summary>
+	/// Whether the stored callback is the game's own Logout, whose reply is a login reply.
+	/// </summary>
+	bool m_bLogoutAsked;
 
 	AndroidJavaObject m_pobjPlugin;
 
@@ -88,6 +92,7 @@ public abstract class ChannelSDK<T> : MonoBehaviour where T : ChannelSDK<T>
 
 	public void Login(CallbackInt callback) {
 		m_pfunCallback = callback;
+		m_bLogoutAsked = false;
 		if (InEditor) {
 			OnLoginCallback(string.Empty);
 		} else {
@@ -100,6 +105,7 @@ public abstract class ChannelSDK<T> : MonoBehaviour where T : ChannelSDK<T>
 	/// </summary>
 	public void Logout(CallbackInt callback = null) {
 		m_pfunCallback = callback;
+		m_bLogoutAsked = callback != null;
 		if (InEditor) {
 			OnLogoutCallback(string.Empty);
 		} else {
@@ -109,6 +115,7 @@ public abstract class ChannelSDK<T> : MonoBehaviour where T : ChannelSDK<T>
 
 	public void Pay(string json, CallbackInt callback) {
 		m_pfunCallback = callback;
+		m_bLogoutAsked = false;
 		if (InEditor) {
 			Answer(0);
 		} else {
@@ -190,11 +197,13 @@ public abstract class ChannelSDK<T> : MonoBehaviour where T : ChannelSDK<T>
 	}
 
 	/// <summary>
-	/// A logout the game did not ask for, started inside the SDK, logs the game client out.
+	/// A logout the game did not ask for, started inside the SDK, logs the game client out, even
+	/// while a login or payment is unanswered.
 	/// </summary>
 	void OnLogoutCallback(string json) {
 		DebugLog.Log("OnLogoutCallback" + json);
-		if (m_pfunCallback != null) {
+		if (m_bLogoutAsked) {
+			m_bLogoutAsked = false;
 			OnLoginCallback(json);
 			return;
 		}

@@ -422,6 +422,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                 }
                 else
                 {
+                    UCSDK.Instance.Uninited = true;
                     UCGameSdk.initSDK(UCConfig.debugMode, UCConfig.logLevel, UCConfig.cpid, UCConfig.gameid, UCConfig.serverid, UCConfig.servername, UCConfig.enablePayHistory, UCConfig.enableLogout);
                 }
             }

@@ -15,20 +15,22 @@ public class MsgHandler : Singleton<MsgHandler>
     private const float HEART_INTERVAL = 30f;
 
     private TcpClient m_objClient;
+    private string m_strUID;
     private ConcurrentQueue<byte[]> m_queRecv = new ConcurrentQueue<byte[]>();
     private float m_fHeartTime;
 
     public bool Logined { get; set; }
 
     /// <summary>
-    /// Connects the chat once the player's info is known; the chat center, which runs Update,
-    /// opens the connection itself when this makes it.
+    /// Connects the chat once the player's info is known, unless a connection is up for this
+    /// player; the chat center, which runs Update, opens the connection itself when this makes it.
     /// </summary>
     public void Connect()
     {
         bool bExists = UnityEngine.Object.FindObjectOfType(typeof(ChatCenter)) != null;
         ChatCenter center = ChatCenter.Instance;
-        if (bExists)
+        UserInfo info = UserData.Instance.Info;
+        if (bExists && !(m_objClient != null && info != null && info.UID == m_strUID))
             Open();
     }
 
@@ -57,6 +59,7 @@ public class MsgHandler : Singleton<MsgHandler>
         TcpClient client = new TcpClient();
         ConcurrentQueue<byte[]> queue = new ConcurrentQueue<byte[]>();
         m_objClient = client;
+        m_strUID = info.UID;
         m_queRecv = queue;
         Thread thread = new Thread(delegate()
         {
@@ -74,6 +77,7 @@ public class MsgHandler : Singleton<MsgHandler>
                 DebugLog.Log("MsgHandler: " + host + ":" + port + " " + e.Message);
             }
             DebugLog.Log("MsgHandler: the chat connection ended");
+            Interlocked.CompareExchange(ref m_objClient, null, client);
         });
         thread.IsBackground = true;
         thread.Start();

@@ -3,7 +3,8 @@ using LitJson;
 
 /// <summary>
 /// UC SDK回调: the object the UC SDK answers UCGameSdk.initSDK to; LoginRegisterUI logs in once it is
-/// inited and shows game_under_init while the answer was a failure.
+/// inited and shows game_under_init while the init it asked (Uninited) is unanswered. A failed answer
+/// lets the next tap init again.
 /// </summary>
 public class UCSDK : MonoBehaviour
 {
@@ -30,6 +31,6 @@ public class UCSDK : MonoBehaviour
 		DebugLog.Log("UC OnInitCallback" + json);
 		JsonData data = JsonMapper.ToObject(json);
 		Inited = data.Contains("status") && data["status"].ToString().Equals("0");
-		Uninited = !Inited;
+		Uninited = false;
 	}
 }

@@ -51,10 +51,13 @@ public static class UserPassportData
         return Load(UserKey).Field(key);
     }
 
-    private static string Server(string masterKey, string passportKey)
+    private static string Server(string masterKey, string passportKey, string sppKey)
     {
         if (GameClient.Instance.isMaster)
             return Load("Master_Server").Field(masterKey);
+        // spp: the server chosen in the service's list; the kept passport holds none.
+        if (GameClient.Instance.isSpp)
+            return Renbemex.SPP.ServerInfo.Field(sppKey);
         return User(passportKey);
     }
 
@@ -68,9 +71,9 @@ public static class UserPassportData
     public static string Ppsign { get { return User("Ppsign"); } }
     public static string Sign { get { return User("Sign"); } }
     public static string AccessToken { get { return User("AccessToken"); } }
-    public static string GameServerID { get { return Server("GS_ID", "GameServerID"); } }
-    public static string GameServerIP { get { return Server("GS_IP", "GameServerIP"); } }
-    public static string ServerName { get { return Server("GS_NAME", "ServerName"); } }
+    public static string GameServerID { get { return Server("GS_ID", "GameServerID", "ServerId"); } }
+    public static string GameServerIP { get { return Server("GS_IP", "GameServerIP", "GSHost"); } }
+    public static string ServerName { get { return Server("GS_NAME", "ServerName", "ServerName"); } }
 
     public static void writeSPP(string json)
     {

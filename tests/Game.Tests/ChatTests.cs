@@ -122,6 +122,21 @@ public class ChatTests : IClassFixture<ServerFixture>, IDisposable
     }
 
     [Fact]
+    public void AUserInfoAnswerKeepsTheConnectionAndWhatItReceived()
+    {
+        ChatCenter center = LogInAlice();
+        using (Peer bob = new Peer(m_chat.Port, "100002", "Bob"))
+        {
+            bob.Send(ToChannel(Common.ChatMessageType.ChatMessageType_Channel), "chat_world", "still there?");
+            System.Threading.Thread.Sleep(200);
+            // as each user-info answer of the main screen does
+            MsgHandler.Instance.Connect();
+            Assert.True(MsgHandler.Instance.Logined);
+            TestGame.Until(() => center.Chats.Exists(c => c.content == "still there?"));
+        }
+    }
+
+    [Fact]
     public void WhisperReachesOnlyItsTargetAndAnOfflineTargetGivesTheFailLine()
     {
         ChatCenter center = LogInAlice();

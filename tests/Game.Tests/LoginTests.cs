@@ -271,6 +271,23 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
+    public void UCLoginWaitsForTheInitAndAFailedInitIsAskedAgain()
+    {
+        LoginRegisterUI screen = MasterScreen(SDKManager.MasterPlatform.UC);
+        UCSDK.Instance.Inited = UCSDK.Instance.Uninited = false;
+        screen.SendMessage("OnClickAccountLogin");
+        screen.SendMessage("OnClickAccountLogin");
+        Assert.Equal("The game is starting, please wait a moment.", Message());
+        UCSDK.Instance.SendMessage("OnInitCallback", "{\"status\":\"-1\"}");
+        m_printed.GetStringBuilder().Clear();
+        screen.SendMessage("OnClickAccountLogin");
+        Assert.Contains("[sdk] UCGameSdk.initSDK(", m_printed.ToString());
+        UCSDK.Instance.SendMessage("OnInitCallback", "{\"status\":\"0\"}");
+        screen.SendMessage("OnClickAccountLogin");
+        Assert.Contains("[sdk] UCGameSdk.login(", m_printed.ToString());
+    }
+
+    [Fact]
     public void AnOnlineConfigNamingANewerVersionForTheChannelShowsTheUpdateBox()
     {
         GameClient client = m_server.Boot();

@@ -152,7 +152,7 @@ public class RechargeTests : IClassFixture<ServerFixture>
         recharge.m_ExUIMenuGroups.m_goods[1].SendMessage("OnClick");
         string printed = Printed(() => recharge.SendMessage("OnBuy"));
         Assert.Contains("[android] com.ifreeteam.unityplugin.Platform.platform.OpenWebview(" + m_server.Url + "alipay_pay.php?custom=", printed);
-        Assert.Contains("&user_id=100001&user_name=alice&price_id=cash_300&extra=ttrz_droid__100001__cash_300_0)", printed);
+        Assert.Contains("&user_id=100001&user_name=alice&price_id=cash_300&extra=ttrz_droid__100001_S2%20Dusk_cash_300_0)", printed);
     }
 
     [Fact]

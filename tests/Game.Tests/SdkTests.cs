@@ -163,11 +163,13 @@ public class SdkTests : IClassFixture<ServerFixture>
         Reply(P360SDK.Instance, "OnInitCallback", "0");
         Assert.True(P360SDK.m_bInit && P360SDK.m_bInitCompleted);
 
-        // Logged out inside the SDK: the game goes back to login, and the next login changes account
-        // through Logout, whose reply is a login reply.
+        // Logged out inside the SDK, even while a payment is unanswered: the game goes back to login,
+        // and the next login changes account through Logout, whose reply is a login reply.
+        int answer = -1;
+        P360SDK.Instance.Pay("{}", ret => answer = ret);
         Reply(P360SDK.Instance, "OnLogoutCallback", "0");
         Assert.True(P360SDK.isFromLogout);
-        int answer = -1;
+        Assert.Equal(-1, answer);
         P360SDK.Instance.Logout(ret => answer = ret);
         Reply(P360SDK.Instance, "OnLogoutCallback", "0", "{\"authorization\":\"code-2\"}");
         Assert.Equal(0, answer);

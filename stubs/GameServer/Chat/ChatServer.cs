@@ -107,7 +107,7 @@ namespace ServerStandIn
                 {
                     return;
                 }
-                catch (ObjectDisposedException)
+                catch (InvalidOperationException)
                 {
                     return;
                 }
