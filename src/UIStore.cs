@@ -4,9 +4,9 @@ using UnityEngine;
 
 /// <summary>
 /// 商城: the goods that shop.php?do=GetGoods answers, one UIStoreElement each. A tap on one buys a
-/// card draw of it (shop.php), and the cash draw is also bought ten at a time (mshop.php). The drawn
-/// cards are shown one by one (TiptopCardDetails, unless skipped), then listed on the result screen
-/// (UIStoreContinueBuy); after each draw the goods are fetched again.
+/// card draw of it (shop.php), free when its free draw is due, and the cash draw is also bought ten
+/// at a time (mshop.php). The drawn cards are shown one by one (TiptopCardDetails, unless skipped),
+/// then listed on the result screen (UIStoreContinueBuy); after each draw the goods are fetched again.
 /// </summary>
 public class UIStore : MonoBehaviour
 {
@@ -147,8 +147,10 @@ public class UIStore : MonoBehaviour
         int coins = type == BugType.Coins ? goods.Price : 0;
         int cash = type == BugType.Cash ? goods.Price : 0;
         int ticket = type == BugType.Ticket ? goods.Price : 0;
+        // A due free draw of one (UIStoreElement marks it Free) is neither checked nor charged.
+        bool free = times == 1 && goods.Freetime == 0;
 
-        if (coins > 0 && UserData.Instance.Info.Coins < coins)
+        if (!free && coins > 0 && UserData.Instance.Info.Coins < coins)
         {
             UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", delegate(GameObject layer)
             {
@@ -156,7 +158,7 @@ public class UIStore : MonoBehaviour
             });
             return;
         }
-        if (cash > 0 && UserData.Instance.Info.Cash < cash * times)
+        if (!free && cash > 0 && UserData.Instance.Info.Cash < cash * times)
         {
             UISystem.Instance.CreateMessageBox("CommonWindows/Cancel_Buy_MsgBox", delegate(GameObject layer)
             {
@@ -164,7 +166,7 @@ public class UIStore : MonoBehaviour
             });
             return;
         }
-        if (ticket > 0 && UserData.Instance.Info.Ticket < ticket)
+        if (!free && ticket > 0 && UserData.Instance.Info.Ticket < ticket)
         {
             UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", delegate(GameObject layer)
             {
@@ -188,11 +190,11 @@ public class UIStore : MonoBehaviour
         }
         HttpClient.Instance.Request(operation, form, delegate(Response ret)
         {
-            NetRBuy(ret, goods.GoodsId, type, times, coins, cash, ticket);
+            NetRBuy(ret, goods.GoodsId, type, times, coins, cash, ticket, free);
         });
     }
 
-    void NetRBuy(Response ret, string id, BugType type, int times, int coins, int cash, int ticket)
+    void NetRBuy(Response ret, string id, BugType type, int times, int coins, int cash, int ticket, bool free)
     {
         UISystem.Instance.OnLoadOK(gameObject);
         if (!ret.Success)
@@ -205,9 +207,12 @@ public class UIStore : MonoBehaviour
             return;
         }
 
-        UserData.Instance.Info.Coins -= coins;
-        UserData.Instance.Info.Cash -= cash * times;
-        UserData.Instance.Info.Ticket -= ticket;
+        if (!free)
+        {
+            UserData.Instance.Info.Coins -= coins;
+            UserData.Instance.Info.Cash -= cash * times;
+            UserData.Instance.Info.Ticket -= ticket;
+        }
 
         string cards = (string)ret.Data;
         string chips = ret.Body.Contains("chips") ? ret.Body["chips"].ToString() : null;

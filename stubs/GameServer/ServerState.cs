@@ -13,6 +13,13 @@ namespace ServerStandIn
     {
         private readonly JsonObject m_seed;
         private readonly Dictionary<string, string> m_sessions = new Dictionary<string, string>(); // session id -> player Uid
+        private readonly DateTime m_started = DateTime.UtcNow;
+
+        /// Whole seconds since the server started: the clock of the seed's times (FreeCard).
+        public int Seconds
+        {
+            get { return (int)(DateTime.UtcNow - m_started).TotalSeconds; }
+        }
 
         private ServerState(JsonObject seed)
         {

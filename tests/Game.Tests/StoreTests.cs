@@ -70,9 +70,31 @@ public class StoreTests : IClassFixture<ServerFixture>
         UIStore store = OpenStore(m_server.MainScreenWithoutActivities());
         Assert.Equal(new[] { "Coin Draw", "1000", "One card of the whole table. Bought 3 times.", "", "", "icon_coin_2" }, Labels(Element(store, "1")));
         Assert.False(Element(store, "1").m_usFreeback.gameObject.activeSelf);
-        Assert.Equal(new[] { "Cash Draw", "30", "One card, or ten at a time. Bought 0 times.", "02:00:00", "until free", "icon_dimond_2" }, Labels(Element(store, "2")));
-        Assert.Equal("24:00:00", Element(store, "3").m_labelFreetime.text);
+        // Alice's free cash draw is due; her magic card draw's comes in a day, counted down.
+        Assert.Equal(new[] { "Cash Draw", "30", "One card, or ten at a time. Bought 0 times.", "", "Free draw now!", "icon_dimond_2" }, Labels(Element(store, "2")));
+        Assert.Matches("^(24:00:00|23:59:5\\d)$", Element(store, "3").m_labelFreetime.text);
+        Assert.Equal("until free", Element(store, "3").m_labelFreetimeStatus.text);
         Assert.Equal("icon_piece_1", Element(store, "3").m_spriteGold.spriteName);
+    }
+
+    [Fact]
+    public void ADueFreeDrawIsNotChargedAndStartsItsTimeAgain()
+    {
+        using ServerFixture server = new ServerFixture();
+        UIStore store = OpenStore(server.MainScreenWithoutActivities());
+        store.Skip = true;
+        UIStoreContinueBuy result = Tap(Element(store, "2"), "OnClick").GetComponent<UIStoreContinueBuy>();
+        Assert.Equal("320", result.m_labelCash.text);
+        TestGame.Until(() => Element(store, "2").CashStatus == UIStoreElement.FreeCardStatus.Charge);
+        Assert.Matches("^(02:00:00|01:59:5\\d)$", Element(store, "2").m_labelFreetime.text);
+
+        // The next draw is charged, here and on the server.
+        result.SendMessage("OnGUIContinueBuy");
+        TestGame.Until(() => result.m_labelCash.text == "290");
+        UserData.Instance.Info = null;
+        UserData.Instance.RequestUserInfo();
+        TestGame.Until(() => UserData.Instance.Info != null);
+        Assert.Equal(290, UserData.Instance.Info.Cash);
     }
 
     [Fact]

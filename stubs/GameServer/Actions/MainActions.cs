@@ -2,8 +2,8 @@
 // activity.php ActivityInfo: data, the seed's activities [{Id, Name}].
 // shop.php GetWelfare: data {PayWelfare: [{Id, Get}], LevelWelfare: [{Level, Get?}]}, the player's
 //   welfare (a level welfare without Get is not taken yet).
-// freecard.php CheckStatus: data {"2": 0|1, "3": 0|1}, per free-card goods, 0 when its free draw is
-//   ready.
+// freecard.php CheckStatus: data {"2": 0|1, "3": 0|1}, per goods with a free draw, 0 when the
+//   player's is due (ShopActions.FreeIn).
 // onlineReward.php GetCurStatus: data {actStatus: {status, time}, Award}, the online award and the
 //   seconds until it can be taken.
 // thieves.php GetThieves, card.php GetCardGroup and GetUserCards, rune.php GetUserRunes: the player's
@@ -35,8 +35,14 @@ namespace ServerStandIn
             JsonObject player = call.Player;
             if (player == null)
                 return Answer.NotLoggedIn();
-            return Answer.Ok(player["FreeCard"] != null ? player["FreeCard"].DeepClone()
-                : new JsonObject { ["2"] = 1, ["3"] = 1 });
+            JsonObject status = new JsonObject();
+            foreach (JsonNode goods in call.State.List("goods"))
+            {
+                int freeIn = ShopActions.FreeIn(call, player, goods.AsObject());
+                if (freeIn >= 0)
+                    status[Json.Str(goods.AsObject(), "GoodsId")] = freeIn == 0 ? 0 : 1;
+            }
+            return Answer.Ok(status);
         }
 
         public static JsonObject OnlineReward(ActionCall call)

@@ -1,11 +1,15 @@
 // Stand-in for the game's servers: the store's card draws (src/UIStore.cs and
 // src/UIStoreContinueBuy.cs call these). A goods of the seed's "goods": GoodsId, Name, Content,
 // ExtraContent (text); its price in one of Coins, Cash, Ticket (the others 0); Add, added to the
-// price for each time the player bought it; Freetime (seconds until its free draw, -1 for none:
-// a draw is never free here); Chips, the chips a draw with Chip=1 gives.
-// shop.php GetGoods: data, the goods with the player's Count (times bought, kept in GoodsCount).
+// price for each time the player bought it; Freetime (the seconds between its free draws, -1 for
+// none); Chips, the chips a draw with Chip=1 gives. The player's FreeCard holds, per goods, the
+// second of the server's clock (ServerState.Seconds) at which its free draw is due; without one, a
+// whole Freetime from the start.
+// shop.php GetGoods: data, the goods with the player's Count (times bought, kept in GoodsCount) and
+// Freetime, the seconds until the player's free draw (0 when due).
 // shop.php Buy (GoodsId, Chip) draws one card, mshop.php Buy (GoodsId, BuyType = 1..10 draws) that
-// many: the price of each is taken from the player's coins, cash or tickets; data "id_id_..." (ids of
+// many: the price of each is taken from the player's coins, cash or tickets, except for a shop.php
+// draw whose free draw is due, which starts its time again; data "id_id_..." (ids of
 // the card table, Resources/Data/card.txt), and "chips" "id_..." at the top level when there are
 // chips. The cards and chips join the player's Cards and Chips. Errors: "no such goods", "bad
 // BuyType", and "nomorecoin" / "nomoregamecoin" / "no_magicCard" when the coins, cash or tickets
@@ -20,7 +24,7 @@ namespace ServerStandIn
     public static class ShopActions
     {
         private static readonly string[] TextFields = { "GoodsId", "Name", "Content", "ExtraContent" };
-        private static readonly string[] IntFields = { "Coins", "Cash", "Ticket", "Add", "Freetime" };
+        private static readonly string[] IntFields = { "Coins", "Cash", "Ticket", "Add" };
         private static List<string> s_cards;
 
         public static JsonObject GetGoods(ActionCall call)
@@ -38,6 +42,7 @@ namespace ServerStandIn
                 foreach (string key in IntFields)
                     item[key] = Json.Int(goods, key);
                 item["Count"] = Count(player, Json.Str(goods, "GoodsId"));
+                item["Freetime"] = FreeIn(call, player, goods);
                 list.Add(item);
             }
             return Answer.Ok(list);
@@ -45,7 +50,7 @@ namespace ServerStandIn
 
         public static JsonObject Buy(ActionCall call)
         {
-            return Draw(call, 1, call.Field("Chip") == "1");
+            return Draw(call, 1, call.Field("Chip") == "1", true);
         }
 
         public static JsonObject MultiBuy(ActionCall call)
@@ -53,10 +58,10 @@ namespace ServerStandIn
             int times;
             if (!int.TryParse(call.Field("BuyType"), out times) || times < 1 || times > 10)
                 return Answer.Error("bad BuyType");
-            return Draw(call, times, false);
+            return Draw(call, times, false, false);
         }
 
-        private static JsonObject Draw(ActionCall call, int times, bool withChips)
+        private static JsonObject Draw(ActionCall call, int times, bool withChips, bool mayBeFree)
         {
             JsonObject player = call.Player;
             if (player == null)
@@ -68,6 +73,13 @@ namespace ServerStandIn
 
             string currency = Json.Int(goods, "Coins") > 0 ? "Coins" : Json.Int(goods, "Cash") > 0 ? "Cash" : "Ticket";
             int total = (Json.Int(goods, currency) + Json.Int(goods, "Add") * Count(player, id)) * times;
+            if (mayBeFree && FreeIn(call, player, goods) == 0)
+            {
+                total = 0;
+                if (player["FreeCard"] == null)
+                    player["FreeCard"] = new JsonObject();
+                player["FreeCard"][id] = call.State.Seconds + Json.Int(goods, "Freetime");
+            }
             if (Json.Int(player, currency) < total)
                 return Answer.Error(currency == "Coins" ? "nomorecoin" : currency == "Cash" ? "nomoregamecoin" : "no_magicCard");
             player[currency] = Json.Int(player, currency) - total;
@@ -80,6 +92,17 @@ namespace ServerStandIn
             if (withChips && chips > 0)
                 answer["chips"] = DrawCards(player, "Chips", chips);
             return answer;
+        }
+
+        /// Seconds until the player's free draw of the goods, -1 for goods without one.
+        public static int FreeIn(ActionCall call, JsonObject player, JsonObject goods)
+        {
+            int cycle = Json.Int(goods, "Freetime");
+            if (cycle < 0)
+                return -1;
+            JsonObject due = player["FreeCard"] as JsonObject;
+            string id = Json.Str(goods, "GoodsId");
+            return Math.Max(0, (due != null && due[id] != null ? Json.Int(due, id) : cycle) - call.State.Seconds);
         }
 
         private static int Count(JsonObject player, string goodsId)
