@@ -73,6 +73,23 @@ public class MainScreenTests : IClassFixture<ServerFixture>
         Assert.True(Singleton<GuideSystem>.Instance.InGuide("2"));
     }
 
+    [Fact]
+    public void LevelWelfareGuideSpeaksItsLineWithItsSpeaker()
+    {
+        using ServerFixture server = new ServerFixture();
+        server.EnterMainScreen("900001");
+        WWWForm fresh = new WWWForm();
+        fresh.AddField("FreshStep", "14_0");
+        bool kept = false;
+        HttpClient.Instance.Request("user.php?do=EditFresh", fresh, ret => kept = ret.Success);
+        TestGame.Until(() => kept);
+
+        server.EnterMainScreen("900001");
+        TestGame.Until(() => GuideDialog() != null);
+        Assert.Equal("You have reached a new level. A gift is waiting for you!", GuideDialog().m_labelText.text);
+        Assert.Equal("Old Sage", GuideDialog().m_labelRightName.text);
+    }
+
     private static string Tap(MainInterface main, string button, float seconds = 0f)
     {
         main.SendMessage(button);
