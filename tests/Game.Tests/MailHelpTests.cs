@@ -92,6 +92,7 @@ public class MailHelpTests : System.IDisposable
     public void MailListsTicketsReadsDeletesAndLeavesTheUnreadCount()
     {
         LogIn();
+        Assert.Equal(1, UserData.Instance.Info.NewEmail);
         Menu_Mail mail = OpenMail();
         List<string> rows = Rows(mail);
         Assert.Equal(10, rows.Count);
@@ -118,6 +119,11 @@ public class MailHelpTests : System.IDisposable
         mail.gameObject.SendMessage("OnClickBack");
         Assert.Equal(0, UserData.Instance.Info.NewEmail);
         Assert.Equal("LoginRegisterUI", UISystem.Instance.Top.name);
+        // The server counts the same: the next refresh keeps it.
+        UserData.Instance.Info = null;
+        UserData.Instance.RequestUserInfo();
+        TestGame.Until(() => UserData.Instance.Info != null);
+        Assert.Equal(0, UserData.Instance.Info.NewEmail);
     }
 
     [Fact]

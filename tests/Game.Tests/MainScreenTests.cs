@@ -90,6 +90,18 @@ public class MainScreenTests : IClassFixture<ServerFixture>
         Assert.Equal("Old Sage", GuideDialog().m_labelRightName.text);
     }
 
+    [Fact]
+    public void OnlineAwardNoticeShowsOnlyForAPlayerWithAnAward()
+    {
+        MainInterface main = m_server.EnterMainScreen("900001");
+        TestGame.Until(() => main.m_objCDAwardRegion.transform.childCount == 1);
+        Assert.Equal("500 coins", main.m_objCDAwardRegion.transform.GetChild(0).GetComponent<ShowCDAward>().m_labelInfo.text);
+
+        main = m_server.EnterMainScreen("900003");
+        FrameLoop.Run(1f);
+        Assert.Equal(0, main.m_objCDAwardRegion.transform.childCount);
+    }
+
     private static string Tap(MainInterface main, string button, float seconds = 0f)
     {
         main.SendMessage(button);

@@ -4,8 +4,9 @@
 //   welfare (a level welfare without Get is not taken yet).
 // freecard.php CheckStatus: data {"2": 0|1, "3": 0|1}, per goods with a free draw, 0 when the
 //   player's is due (ShopActions.FreeIn).
-// onlineReward.php GetCurStatus: data {actStatus: {status, time}, Award}, the online award and the
-//   seconds until it can be taken.
+// onlineReward.php GetCurStatus: data {actStatus: {status, time}, Award}: status 1 and the player's
+//   OnlineReward with the seconds until it can be taken (OnlineRewardTime, counted down from the
+//   server's start), or status 0 for a player without one.
 // thieves.php GetThieves, card.php GetCardGroup and GetUserCards, rune.php GetUserRunes: the player's
 //   Thieves, CardGroup, Cards and Runes.
 using System.Text.Json.Nodes;
@@ -52,7 +53,11 @@ namespace ServerStandIn
                 return Answer.NotLoggedIn();
             return Answer.Ok(new JsonObject
             {
-                ["actStatus"] = new JsonObject { ["status"] = 1, ["time"] = Json.Int(player, "OnlineRewardTime") },
+                ["actStatus"] = new JsonObject
+                {
+                    ["status"] = Json.Str(player, "OnlineReward").Length > 0 ? 1 : 0,
+                    ["time"] = System.Math.Max(0, Json.Int(player, "OnlineRewardTime") - call.State.Seconds)
+                },
                 ["Award"] = Json.Str(player, "OnlineReward")
             });
         }

@@ -73,7 +73,7 @@ namespace ServerStandIn
             return Answer.Ok(new JsonObject { ["TicketPostId"] = id.ToString() });
         }
 
-        private static JsonObject[] Tickets(ActionCall call, JsonObject player)
+        public static JsonObject[] Tickets(ActionCall call, JsonObject player)
         {
             return call.State.List("tickets").Select(t => t.AsObject())
                        .Where(t => Json.Str(t, "Uid") == Json.Str(player, "Uid")).ToArray();

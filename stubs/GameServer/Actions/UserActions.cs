@@ -3,10 +3,12 @@
 // the keys src/UserInfo.cs reads: Uid, UserName, NickName, InviteCode (text); Sex, Level, Coins,
 // Cash, Ticket, LeaderShip, CardResidueDay, FriendApplyNum, SalaryCount, NewEmail,
 // hadDailyChargedNum, hadCharged, hadDailyCharged, Boss (integers, the last three 0/1);
-// FreshStep {"<guide id>": step}. Values come from the player's seed record, 0 or "" when absent.
+// FreshStep {"<guide id>": step}. Values come from the player's seed record, 0 or "" when absent;
+// NewEmail counts the player's unread tickets.
 // EditFresh (FreshStep "<guide id>_<step>") keeps the tutorial step that GetUserinfo then answers;
 // EditLostPoint (LostPoint) keeps the tutorial's last point; GetBackGround answers the player's
 // background (BackGround, 0 when none).
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace ServerStandIn
@@ -18,7 +20,7 @@ namespace ServerStandIn
         private static readonly string[] IntFields =
         {
             "Sex", "Level", "Coins", "Cash", "Ticket", "LeaderShip", "CardResidueDay", "FriendApplyNum",
-            "SalaryCount", "NewEmail", "hadDailyChargedNum", "hadCharged", "hadDailyCharged", "Boss"
+            "SalaryCount", "hadDailyChargedNum", "hadCharged", "hadDailyCharged", "Boss"
         };
 
         public static JsonObject GetUserinfo(ActionCall call)
@@ -32,6 +34,7 @@ namespace ServerStandIn
                 info[key] = Json.Str(player, key);
             foreach (string key in IntFields)
                 info[key] = Json.Int(player, key);
+            info["NewEmail"] = TicketActions.Tickets(call, player).Count(t => Json.Str(t, "Status") == "0");
             info["FreshStep"] = player["FreshStep"] != null ? player["FreshStep"].DeepClone() : new JsonObject();
             return Answer.Ok(info);
         }
