@@ -239,6 +239,33 @@ public class LoginTests : IDisposable
     }
 
     [Fact]
+    public void ChannelsPostingOtherLoginFieldsGetTheirOwnAccountAndTheServerList()
+    {
+        MasterScreen(SDKManager.MasterPlatform.Android91);
+        GameClient client = GameClient.Instance;
+        P91SDK.loginUIN = "p91-user";
+        Master.token = "uc-sid";
+        P360SDK.authorization = "360-code";
+        LenovoSDK.serviceTicket = "lenovo-ticket";
+        SDKManager.MasterPlatform[] platforms =
+        {
+            SDKManager.MasterPlatform.Android91, SDKManager.MasterPlatform.UC,
+            SDKManager.MasterPlatform.Android360, SDKManager.MasterPlatform.LenovoStore
+        };
+        string[] users = { "p91-user", "uc-sid", "360-code", "lenovo-ticket" };
+        for (int i = 0; i < platforms.Length; i++)
+        {
+            client.m_ePlatform = platforms[i];
+            string answer = null;
+            Master.Login(ret => answer = ret.Success ? "ok" : ret.ErrorMessage);
+            TestGame.Until(() => answer != null);
+            Assert.Equal("ok", answer);
+            Assert.Equal(users[i], UserPassportData.Uin);
+            Assert.Equal(2, Master.serverListInfo.Count);
+        }
+    }
+
+    [Fact]
     public void ChannelLoginOfAKnownAccountGoesStraightOnAndAnUnknownPlayerToTheFlashback()
     {
         XiaoMiSDK.m_bInit = XiaoMiSDK.m_bInitCompleted = false;

@@ -4,18 +4,27 @@
 // {GS_ID, GS_NAME, GS_IP}, each hosted by this server; current the account's server, or the
 // commended one; new true while the account has picked no server. Pselect records the pick.
 using System;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace ServerStandIn
 {
     public static class MasterActions
     {
-        /// Fields plat and the channel's login: uid (XiaoMi) or else token (Huawei) is the channel
+        /// The fields of src/Master.cs Login that name the channel's user, in this order, and else
+        /// those of its login token or session.
+        private static readonly string[] LoginFields =
+        {
+            "uid", "loginUin", "loginUid", "openid", "mid", "userid", "loginId", "username", "uname", "name",
+            "token", "sid", "sessionId", "sessionid", "tokenKey", "token_key", "authorizationCode", "lpsust"
+        };
+
+        /// Fields plat and the channel's login: the first of LoginFields posted is the channel
         /// account (Uin), made on its first login. The channel's token is not checked.
         public static JsonObject Plogin(ActionCall call)
         {
             string plat = call.Field("plat");
-            string uin = call.Field("uid").Length > 0 ? call.Field("uid") : call.Field("token");
+            string uin = LoginFields.Select(call.Field).FirstOrDefault(value => value.Length > 0) ?? string.Empty;
             if (plat.Length == 0 || uin.Length == 0)
                 return Answer.Error("plat and the channel login are required");
             JsonObject account = call.State.Find("masterAccounts", "Plat", plat, "Uin", uin);
