@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -139,6 +140,26 @@ public class RechargeTests : IClassFixture<ServerFixture>
         FrameLoop.Run(0.5f);
         Assert.Equal("320", recharge.m_CashNum.text);
         Assert.Equal(320, UserData.Instance.Info.Cash);
+    }
+
+    [Fact]
+    public void ChannelsAskingTheirOwnBillNumberHandTheNewBillToTheirSdk()
+    {
+        SDKManager.MasterPlatform[] platforms =
+        {
+            SDKManager.MasterPlatform.LenovoStore, SDKManager.MasterPlatform.WDJ, SDKManager.MasterPlatform.Oppo,
+            SDKManager.MasterPlatform.BaiduDk, SDKManager.MasterPlatform.Vivo, SDKManager.MasterPlatform.PP,
+            SDKManager.MasterPlatform.KY
+        };
+        foreach (SDKManager.MasterPlatform platform in platforms)
+        {
+            Recharge recharge = Open(platform);
+            recharge.m_ExUIMenuGroups.m_goods[0].SendMessage("OnClick");
+            string call = platform == SDKManager.MasterPlatform.PP ? "PpPluginSdk.exchangeGoods("
+                : platform == SDKManager.MasterPlatform.KY ? "KuaiYongBillno back:" : "platform.Pay(";
+            string printed = PrintedUntil(() => recharge.SendMessage("OnBuy"), call);
+            Assert.Matches(Regex.Escape(call) + ".*B1000\\d\\d", printed);
+        }
     }
 
     [Fact]
