@@ -2,7 +2,8 @@
 // a TextAsset, an image path (under Imgs/ or asked for as a texture) a blank Texture2D, and a prefab
 // path a prefab built from the script named like its last segment: no prefab or scene files exist.
 // A GameObject field named m_obj<Script>Prefab holds a prefab asset of that script, not a child of the
-// object. The few prefabs whose script is named otherwise are listed in s_prefabScripts.
+// object. The few prefabs whose script is named otherwise are listed in s_prefabScripts, and the few
+// parts that a prefab holds hidden in s_hiddenParts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,6 +56,13 @@ namespace UnityEngine
         private static readonly Dictionary<string, string> s_prefabScripts = new Dictionary<string, string>
         {
             { "AccountLogin", "AccountLogin_Login" },
+        };
+
+        /// The part (the field of the script) that a prefab of that script holds hidden.
+        private static readonly Dictionary<string, string> s_hiddenParts = new Dictionary<string, string>
+        {
+            { "Menu_Mail", "m_objDetailObj" },
+            { "Menu_HelpInterface", "m_objDetailObj" },
         };
 
         /// The Resources folder: Resources/ beside the program, or the nearest one above it.
@@ -181,7 +189,11 @@ namespace UnityEngine
                     }
                     else if (IsPart(f.FieldType))
                     {
-                        f.SetValue(c, Part(go, f.Name, f.FieldType, building));
+                        Object part = Part(go, f.Name, f.FieldType, building);
+                        f.SetValue(c, part);
+                        string hidden;
+                        if (s_hiddenParts.TryGetValue(script.Name, out hidden) && hidden == f.Name)
+                            (part as GameObject ?? ((Component)part).gameObject).m_activeSelf = false;
                     }
                 }
             }

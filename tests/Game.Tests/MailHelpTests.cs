@@ -35,12 +35,9 @@ public class MailHelpTests : System.IDisposable
         return body;
     }
 
-    /// Opens the layer; its detail panel starts hidden, as the prefab holds it (the built stand-in
-    /// shows every part).
     private static GameObject Open(string path)
     {
         UISystem.Instance.CreateLayer(path);
-        UISystem.Instance.Top.transform.Find("m_objDetailObj").gameObject.SetActive(false);
         return UISystem.Instance.Top;
     }
 
@@ -85,6 +82,10 @@ public class MailHelpTests : System.IDisposable
         Assert.True(help.m_objHelpRecordList.activeSelf);
         Assert.Equal(string.Empty, help.m_objTitle.text);
         help.gameObject.SendMessage("OnClickBack");
+        Assert.Equal("LoginRegisterUI", UISystem.Instance.Top.name);
+
+        // The detail panel starts hidden: a freshly opened screen's first back leaves.
+        Open("GameMenu/Menu_HelpInterface").SendMessage("OnClickBack");
         Assert.Equal("LoginRegisterUI", UISystem.Instance.Top.name);
     }
 
