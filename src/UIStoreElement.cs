@@ -159,6 +159,7 @@ public class UIStoreElement : MonoBehaviour
         {
             m_labelFreetime.text = ShowTime(m_Goods.Freetime);
             m_labelFreetimeStatus.text = Singleton<LanguageSystem>.Instance.IDTable.GetUIString("freeafter");
+            m_labelFreetime.gameObject.SetActive(true);
         }
         else if (m_Goods.Freetime != -1 && m_Goods.Freetime == 0)
         {

@@ -87,6 +87,7 @@ public class StoreTests : IClassFixture<ServerFixture>
         Assert.Equal("320", result.m_labelCash.text);
         TestGame.Until(() => Element(store, "2").CashStatus == UIStoreElement.FreeCardStatus.Charge);
         Assert.Matches("^(02:00:00|01:59:5\\d)$", Element(store, "2").m_labelFreetime.text);
+        Assert.True(Element(store, "2").m_labelFreetime.gameObject.activeInHierarchy);
 
         // The next draw is charged, here and on the server.
         result.SendMessage("OnGUIContinueBuy");
