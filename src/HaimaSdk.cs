@@ -49,11 +49,12 @@ public class HaimaSdk : MonoBehaviour {
 
 		DebugLog.Log ("PayCallback");
 		
-		// Looks up the Recharge component in the scene on every call, then turns the buy button's
-		// parent collider back on so the button can be tapped again.
+		// Looks up the Recharge component in the scene on every call, then, while the recharge screen
+		// is open, turns the buy button's parent collider back on so the button can be tapped again.
 		_instanceRecharge = FindObjectOfType(typeof(Recharge))as Recharge;
 		
-		_instanceRecharge.m_objBuyBtn.gameObject.transform.parent.GetComponent<BoxCollider> ().enabled = true;
+		if (_instanceRecharge != null)
+			_instanceRecharge.m_objBuyBtn.gameObject.transform.parent.GetComponent<BoxCollider> ().enabled = true;
 
 	}
 

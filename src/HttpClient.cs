@@ -161,8 +161,13 @@ public class HttpClient : MonoBehaviour
 
     public bool RequestUrl(string url, OnGet callback)
     {
+        return RequestUrl(url, null, callback);
+    }
+
+    public bool RequestUrl(string url, WWWForm data, OnGet callback)
+    {
         DebugLog.Log("RequestUrl Get-->" + url);
-        StartCoroutine(Get(url, callback));
+        StartCoroutine(Get(url, data, callback));
         return true;
     }
 
@@ -325,9 +330,9 @@ public class HttpClient : MonoBehaviour
             callback(ret);
     }
 
-    IEnumerator Get(string url, OnGet callback)
+    IEnumerator Get(string url, WWWForm data, OnGet callback)
     {
-        WWW www = new WWW(url);
+        WWW www = data == null ? new WWW(url) : new WWW(url, data);
 
         float reqTime = 0;
         while (!www.isDone && www.error == null && reqTime < m_fTimeout)

@@ -189,8 +189,10 @@ public class HuaweiSDK : MonoBehaviour {
 				this.m_pfunCallback(0);
 			}
 		}
-		// Any status other than "0" clears the delegate without calling it, so the caller gets no
-		// failure signal.
+		// Any status other than "0" answers 1, so the caller learns that the login failed.
+		else if ( this.m_pfunCallback != null ) {
+			this.m_pfunCallback(1);
+		}
 		this.m_pfunCallback = null;
 		
 	}

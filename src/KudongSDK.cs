@@ -142,7 +142,8 @@ public class KudongSDK : MonoBehaviour
         
     public void SendServerId(string svrId)
 	{
-		Plugin.Call ("SendServerId", svrId);
+		if (Application.platform != RuntimePlatform.WindowsEditor)
+			Plugin.Call ("SendServerId", svrId);
 	}
 
 	#endregion

@@ -186,7 +186,7 @@ public class LenovoNewSDK : MonoBehaviour
         }
         else
         {
-            DebugLog.Log(data["errorMsg"]);
+            DebugLog.Log(data.Contains("errorMsg") ? data["errorMsg"].ToString() : string.Empty);
             // Clearing the flag lets a later Init call try again.
             m_bInit = false;
         }

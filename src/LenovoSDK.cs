@@ -181,7 +181,7 @@ public class LenovoSDK : MonoBehaviour
         }
         else
         {
-            DebugLog.Log(data["errorMsg"]);
+            DebugLog.Log(data.Contains("errorMsg") ? data["errorMsg"].ToString() : string.Empty);
             // Clearing the guard lets Init be called again after a failed reply.
             m_bInit = false;
         }

@@ -92,7 +92,7 @@ public class MeizuSDK : MonoBehaviour
 	{
 		m_pfunCallback = callback;
 		if (Application.platform == RuntimePlatform.WindowsEditor) {
-		OnLogoutCallback (string.Empty);
+		OnLogoutCallback ("{\"status\":1}");
 		} else {
 		Plugin.Call("Logout", "OnLogoutCallback");
 		}
@@ -180,6 +180,9 @@ public class MeizuSDK : MonoBehaviour
 		    }
 			else if (status.Equals("-2")) {
 			   	GameClient.Instance.Logout();
+			}
+			else if (m_pfunCallback != null) {
+				m_pfunCallback(1);
 			}
 				
 		    m_pfunCallback = null;

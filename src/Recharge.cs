@@ -97,7 +97,7 @@ public class Recharge : MonoBehaviour {
 			P91SDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -131,7 +131,7 @@ public class Recharge : MonoBehaviour {
 			XiaoMiSDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -165,7 +165,7 @@ public class Recharge : MonoBehaviour {
 			P360SDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -199,7 +199,7 @@ public class Recharge : MonoBehaviour {
 			OppoSDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -233,7 +233,7 @@ public class Recharge : MonoBehaviour {
 			LenovoSDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -267,7 +267,7 @@ public class Recharge : MonoBehaviour {
 			BaiduDkSDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -302,7 +302,7 @@ public class Recharge : MonoBehaviour {
 			WDJSDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -337,7 +337,7 @@ public class Recharge : MonoBehaviour {
 			DownjoySDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -372,7 +372,7 @@ public class Recharge : MonoBehaviour {
 			TxwySDK.Instance.GetPaymentProducts(new CallbackJsonData((JsonData info) => {
 				UISystem.Instance.OnLoadOK(this.gameObject);
 				
-				DebugLog.Log(info.ToJson());
+				DebugLog.Log(info != null ? info.ToJson() : null);
 				if ( info != null )
 				{
 					for ( int i = 0; i < info.Count; ++i ) {
@@ -1766,7 +1766,7 @@ public class Recharge : MonoBehaviour {
 					string webURL = GameClient.Instance.m_strHost;
 					webURL = Uri.EscapeDataString( webURL );
 					string userID = UserData.Instance.Info.UID;
-					string userName = UserData.Instance.Info.UserName;
+					string userName = Uri.EscapeDataString(UserData.Instance.Info.UserName);
 					string productID = m_ExUIMenuGroups.GetSelectGoods().productId;
 					string serverName = Uri.EscapeDataString(UserPassportData.ServerName);
 					if (m_ExUIMenuGroups.IsYiBaoPay()) {
@@ -2204,13 +2204,14 @@ public class Recharge : MonoBehaviour {
 			"?lng=" + Singleton<LanguageSystem>.Instance.CurrentLanguage + 
 			"&product_id=" + translion_id +
 			"&user_id=" + UserData.Instance.Info.UID + 
-			"&user_name=" + UserData.Instance.Info.UserName + 
+			"&user_name=" + Uri.EscapeDataString(UserData.Instance.Info.UserName) + 
 			"&frp_id=" + item.productName +
 			"&custom=" + UserPassportData.GameServerIP + 
-			"&cardAmt=" + Convert.ToDouble(m_strYiBaoPrice).ToString("0.00") +
-			"&serial=" + accountNumber +
-			"&password=" + passwordNumber;
-		HttpClient.Instance.RequestUrl(post_url,new HttpClient.OnGet(OnGetYEEPAYStatus));
+			"&cardAmt=" + Convert.ToDouble(m_strYiBaoPrice).ToString("0.00");
+		WWWForm card = new WWWForm();
+		card.AddField("serial", accountNumber);
+		card.AddField("password", passwordNumber);
+		HttpClient.Instance.RequestUrl(post_url, card, new HttpClient.OnGet(OnGetYEEPAYStatus));
 		
 		m_InputAcc.text = string.Empty;
 		m_InputPwd.text = string.Empty;
@@ -2228,6 +2229,11 @@ public class Recharge : MonoBehaviour {
 		if (!string.IsNullOrEmpty(www.error) || !www.isDone || www.progress < 1.0f)
 		{
 			DebugLog.Log(www.error);
+			UISystem.Instance.OnLoadOK(this.gameObject);
+			UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", (layer) => {
+				Alpha_MsgBox msgBox = layer.GetComponent<Alpha_MsgBox>();
+				msgBox.Init("pay_failed", "dialog_sclose");
+			});
 			return;
 		}
 		
@@ -2251,6 +2257,12 @@ public class Recharge : MonoBehaviour {
 		if (!string.IsNullOrEmpty(www.error) || !www.isDone || www.progress < 1.0f)
 		{
 			DebugLog.Log(www.error);
+			UISystem.Instance.OnLoadOK(this.gameObject);
+			checkCount = 0;
+			UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", (layer) => {
+				Alpha_MsgBox msgBox = layer.GetComponent<Alpha_MsgBox>();
+				msgBox.Init("yibaoRechargeFailed", "dialog_sclose");
+			});
 			return;
 		}
 		JsonData js = HttpClient.Instance.Process(www);

@@ -206,7 +206,10 @@ public class RechargeTests : IClassFixture<ServerFixture>
         CardForm(recharge, 1);
         recharge.m_pobjPopupList.selection = "30";
         recharge.SendMessage("GetYiBaoPrice");
-        Pay(recharge, "ABCDE1234567890", "12345678");
+        // The card number and password are posted, not written into the address.
+        string printed = Printed(() => Pay(recharge, "ABCDE1234567890", "87654321"));
+        Assert.DoesNotContain("ABCDE1234567890", printed);
+        Assert.DoesNotContain("87654321", printed);
         Assert.False(recharge.m_yiBaoUI.activeSelf);
         Assert.Equal("", recharge.m_InputAcc.text + recharge.m_InputPwd.text);
         // The gateway takes the order; its result, asked 3 s later, is unpaid.
@@ -227,7 +230,21 @@ public class RechargeTests : IClassFixture<ServerFixture>
         GameClient.Instance.m_strYeePayUrl = "http://127.0.0.1:1/";
         CardForm(recharge, 1);
         Assert.Contains("Connection refused", PrintedUntil(() => Pay(recharge, "ABCDE1234567890", "12345678"), "refused"));
-        Assert.Null(TopMessage());
+        Assert.Equal("Payment failed.", TopMessage());
+        Assert.False(UISystem.Instance.IsLoading);
+        UISystem.Instance.Backward(UISystem.Instance.Top);
+
+        // The order is taken, and its result can't be asked: the payment is not confirmed.
+        GameClient.Instance.m_strYeePayUrl = m_server.Url + "channels/yeepay/";
+        recharge.m_pobjPopupList.selection = "30";
+        recharge.SendMessage("GetYiBaoPrice");
+        CardForm(recharge, 1);
+        Pay(recharge, "ABCDE1234567890", "12345678");
+        FrameLoop.Run(1f);
+        GameClient.Instance.m_strYeePayUrl = "http://127.0.0.1:1/";
+        TestGame.Until(() => TopMessage() != null);
+        Assert.Equal("The card payment is not confirmed yet. Please check again later.", TopMessage());
+        Assert.False(UISystem.Instance.IsLoading);
         Assert.Equal("320", recharge.m_CashNum.text);
     }
 

@@ -55,18 +55,21 @@ public class SdkTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
-    public void FailedLoginIsDroppedByHuaweiAndAnsweredOneByTheSharedBridges()
+    public void FailedLoginIsAnsweredOne()
     {
         TestGame.Boot();
-        int huawei = -1, xiaomi = -1;
+        int huawei = -1, xiaomi = -1, meizu = -1;
         XiaoMiSDK.loginUid = "before";
         HuaweiSDK.Instance.Login(ret => huawei = ret);
         XiaoMiSDK.Instance.Login(ret => xiaomi = ret);
+        MeizuSDK.Instance.Login(ret => meizu = ret);
         Reply(HuaweiSDK.Instance, "OnLoginCallback", "1");
         Reply(XiaoMiSDK.Instance, "OnLoginCallback", "-1");
+        Reply(MeizuSDK.Instance, "OnLoginCallback", "-1");
 
-        Assert.Equal(-1, huawei);
+        Assert.Equal(1, huawei);
         Assert.Equal(1, xiaomi);
+        Assert.Equal(1, meizu);
         Assert.Equal("before", XiaoMiSDK.loginUid);
 
         // A second reply finds no callback left.
@@ -162,6 +165,12 @@ public class SdkTests : IClassFixture<ServerFixture>
         P360SDK.Instance.Init();
         Reply(P360SDK.Instance, "OnInitCallback", "0");
         Assert.True(P360SDK.m_bInit && P360SDK.m_bInitCompleted);
+        // A failed reply without an error message lets Init try again too.
+        LenovoSDK.Instance.Init();
+        LenovoNewSDK.Instance.Init();
+        Reply(LenovoSDK.Instance, "onInitCallback", "1");
+        Reply(LenovoNewSDK.Instance, "onInitCallback", "1");
+        Assert.False(LenovoSDK.m_bInit || LenovoNewSDK.m_bInit);
 
         // Logged out inside the SDK, even while a payment is unanswered: the game goes back to login,
         // and the next login changes account through Logout, whose reply is a login reply.
