@@ -394,6 +394,7 @@ public class ChatCenter : MonoBehaviour
 
         string data = Encoding.UTF8.GetString(buffer, messageStructSize, bodylen);
         m_n32BanTime = int.Parse(data);
+        m_bIsBan = true;
 
         DebugLog.Log(" ban time " + m_n32BanTime);
         return true;

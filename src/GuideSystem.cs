@@ -215,7 +215,7 @@ public class GuideSystem : Singleton<GuideSystem>
         void Stop()
         {
             m_bActive = false;
-            if (bPauseUIonStart && uiWrapper != null)
+            if (bResumeUIonFInish && uiWrapper != null)
                 uiWrapper.Resume();
             uiWrapper = null;
             UISystem.Instance.EnableControl(false);

@@ -449,7 +449,7 @@ public class MainInterface : MonoBehaviour
             {
                 m_ServerTime = DateTime.Now;
             }
-            GameClient.Instance.ServerTime = ret.ServerTime;
+            GameClient.Instance.ServerTime = m_ServerTime;
         }
     }
     void OnGetUserLegion(Response ret)

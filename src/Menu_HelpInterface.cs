@@ -70,7 +70,7 @@ public class Menu_HelpInterface : MonoBehaviour
 
             BoxCollider box = m_objDetailContent.transform.gameObject.GetComponent<BoxCollider>();
             box.size = new Vector3(m_objContentBackground.transform.localScale.x / m_objDetailContent.transform.localScale.x,
-                                    m_objDetailContent.relativeSize.y * m_objDetailContent.transform.localScale.y,
+                                    m_objDetailContent.relativeSize.y,
                                     box.size.z);
             // Centering at half the size, negated in y, makes the collider extend right and down
             // from the label's origin.

@@ -182,11 +182,11 @@ public class Menu_Mail : MonoBehaviour
             // gives 600 - 50 = 550.
             m_objDetailContent.lineWidth = (int)(m_objContentBackground.transform.localScale.x - (m_objDetailContent.gameObject.transform.localPosition.x - m_objContentBackground.gameObject.transform.localPosition.x) * 2);
 
-            // The collider spans the background width in label-local units and the text's rendered
-            // height, extending right and down from the label origin.
+            // The collider spans the background width and the text's height, both in label-local
+            // units, extending right and down from the label origin.
             BoxCollider box = m_objDetailContent.transform.gameObject.GetComponent<BoxCollider>();
             box.size = new Vector3(m_objContentBackground.transform.localScale.x / m_objDetailContent.transform.localScale.x,
-                                    m_objDetailContent.relativeSize.y * m_objDetailContent.transform.localScale.y,
+                                    m_objDetailContent.relativeSize.y,
                                     box.size.z);
             box.center = new Vector3(box.size.x/2, -box.size.y/2, box.center.z);
 

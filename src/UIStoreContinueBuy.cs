@@ -102,7 +102,8 @@ public class UIStoreContinueBuy:MonoBehaviour
         }
         DebugLog.Log(m_JsData.ToJson());
 
-        for (int n32Index = 0; n32Index < 10; ++ n32Index )
+        // With fragments, the slots after the cards are theirs.
+        for (int n32Index = 0; n32Index < 10 && (n32Index < n32CardCount || string.IsNullOrEmpty(strFrags)); ++ n32Index )
         {
             GameObject obj = (GameObject)Instantiate(m_StoreCard);
             obj.transform.parent = m_UIGrid.transform;
@@ -146,10 +147,10 @@ public class UIStoreContinueBuy:MonoBehaviour
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.localScale = Vector3.one;
 
-                if (n32Index < n32CardCount)
+                if (n32Index - n32CardCount < n32Length)
                 {
                     StoreCard card = obj.GetComponent<StoreCard>();
-                    card.SetCardID(pstrFrags[n32Index], true);
+                    card.SetCardID(pstrFrags[n32Index - n32CardCount], true);
                 }
                 else
                 {
@@ -275,45 +276,47 @@ public class UIStoreContinueBuy:MonoBehaviour
 
     void BuyTenCard(Response ret)
     {
+        // Every answer counts, so a failed draw does not hold the others back.
+        m_n32CoinsCardCount--;
         if (ret.Success)
         {
-            m_n32CoinsCardCount--;
-            if(m_n32CoinsCardCount == 0)
+            if(string.IsNullOrEmpty(m_strCardIDs))
             {
-                m_strCardIDs = m_strCardIDs + (string)ret.Data;
+                m_strCardIDs = (string)ret.Data;
             }
             else
             {
-                m_strCardIDs = m_strCardIDs + (string)ret.Data + "_";
+                m_strCardIDs = m_strCardIDs + "_" + (string)ret.Data;
             }
-          
+            UserData.Instance.Info.Coins -= m_n32CutCoins;
 
-            m_strFragIDs = null;
             if (ret.Body.Contains("chips"))
             {
-                m_strFragIDs += ret.Body["chips"].ToString();
+                m_strFragIDs += (string.IsNullOrEmpty(m_strFragIDs) ? "" : "_") + ret.Body["chips"].ToString();
             }
+        }
 
-            if (m_n32CoinsCardCount == 0)
+        if (m_n32CoinsCardCount == 0)
+        {
+            if (string.IsNullOrEmpty(m_strCardIDs))
             {
-                if (m_UIStore.Skip)
-                {
-                    UpdateCardList(m_strCardIDs, m_strFragIDs);
-                    ShowBlogMsg(m_strCardIDs);
-                }
-                else
-                {
-                    TiptopCardDetails.CreateBaseCards(m_strCardIDs, true, OnGUIEndShowCards);
-                }
-
-                UserData.Instance.Info.Coins -= m_n32CutCoins*10;
-
-                m_labelCoins.text = UserData.Instance.Info.Coins.ToString();
-
-                m_UIStore.NetSGetGoods();
-
-                m_n32CoinsCardCount = 10;
+                OnGUIRetrun();
             }
+            else if (m_UIStore.Skip)
+            {
+                UpdateCardList(m_strCardIDs, m_strFragIDs);
+                ShowBlogMsg(m_strCardIDs);
+            }
+            else
+            {
+                TiptopCardDetails.CreateBaseCards(m_strCardIDs, true, OnGUIEndShowCards);
+            }
+
+            m_labelCoins.text = UserData.Instance.Info.Coins.ToString();
+
+            m_UIStore.NetSGetGoods();
+
+            m_n32CoinsCardCount = 10;
         }
     }
 
@@ -337,7 +340,7 @@ public class UIStoreContinueBuy:MonoBehaviour
             //判断是否为魔法卡十连抽
             if (m_strCards.Length == 50)
             {
-                if (m_n32CutCoins > 0 && UserData.Instance.Info.Coins < m_n32CutCoins)
+                if (m_n32CutCoins > 0 && UserData.Instance.Info.Coins < m_n32CutCoins * 10)
                 {
                     UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", delegate(GameObject layer)
                     {
@@ -350,6 +353,7 @@ public class UIStoreContinueBuy:MonoBehaviour
                 {
                     UISystem.Instance.ShowLoading(gameObject);
                     m_strCardIDs = null;
+                    m_strFragIDs = null;
                     for (int i = 1; i <= 10; ++i )
                     {
                         BuyTenCards();

@@ -161,7 +161,7 @@ public class ChatTests : IClassFixture<ServerFixture>, IDisposable
     }
 
     [Fact]
-    public void LegionLineReachesOnlyTheLegionAndNoLegionSendsNothing()
+    public void LegionLineReachesOnlyTheLegionAndNoLegionOrABanSendsNothing()
     {
         ChatCenter center = LogInAlice();
         using (Peer member = new Peer(m_chat.Port, "100003", "Carol"))
@@ -182,6 +182,16 @@ public class ChatTests : IClassFixture<ServerFixture>, IDisposable
             center.SendToWorldChannel("sync 2");
             Assert.Equal("sync", member.ReadChat().content);
             Assert.Equal("sync 2", member.ReadChat().content);
+
+            // The server's ban, as the connection hands it on.
+            Protocol.Message ban = new Protocol.Message();
+            ban.AddObject(new Protocol.Ban { head = new Protocol.MsgHead((int)Protocol.SC.BAN) });
+            ban.AddString("600");
+            Protocol.Dispatch(ban.ToArray());
+            center.SendToWorldChannel("banned");
+            System.Threading.Thread.Sleep(200);
+            outsider.Send(ToChannel(Common.ChatMessageType.ChatMessageType_Channel), "chat_world", "sync 3");
+            Assert.Equal("sync 3", member.ReadChat().content);
         }
     }
 

@@ -106,6 +106,10 @@ public class MailHelpTests : System.IDisposable
         Assert.Equal("Thanks", mail.m_objTitle.text);
         Assert.Equal("Thank you for the event!\r\n  Reply: Thank you for playing!", mail.m_objDetailContent.text);
         Assert.Equal("round_shanchu", mail.m_uiSpriteButtonBackground1.spriteName);
+        // The text's drag area is as tall as the text, in the label's own units, at any font size.
+        mail.m_objDetailContent.transform.localScale = new Vector3(20f, 20f, 1f);
+        FrameLoop.Frame();
+        Assert.Equal(mail.m_objDetailContent.relativeSize.y, mail.m_objDetailContent.GetComponent<BoxCollider>().size.y);
         Assert.False(mail.m_objDeleteAll.gameObject.activeSelf);
         TestGame.Until(() => !UISystem.Instance.IsLoading);
         Assert.Equal("1", Call("ticket.php?do=GetTicket", null)["data"][0]["Status"].ToString());

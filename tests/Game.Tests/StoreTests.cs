@@ -143,6 +143,31 @@ public class StoreTests : IClassFixture<ServerFixture>
     }
 
     [Fact]
+    public void MagicCardTenDrawNeedsCoinsForTenAndListsTheCardsAndChipsOfTheDrawsThatWent()
+    {
+        // Alice: 25000 coins, 5 magic cards; the result screen shows 50 cards, as after a magic card ten-draw.
+        using ServerFixture server = new ServerFixture();
+        UIStore store = OpenStore(server.MainScreenWithoutActivities());
+        store.Skip = true;
+        string fifty = string.Join("_", System.Linq.Enumerable.Repeat("1_2_3_4_5_6_7_8_9_10", 5));
+        UIStoreContinueBuy result = null;
+        UISystem.Instance.CreateLayer("Store/UIStoreContinueBuy", layer => result = layer.GetComponent<UIStoreContinueBuy>());
+        result.SetCards(store, 1, UIStore.BugType.Coins, fifty, null, "1", 3000, 0, 0);
+        Assert.Equal("Not enough coins.", Tap(result, "OnGUIContinueBuy").GetComponent<Alpha_MsgBox>().m_labelInfo.text);
+        Top.SendMessage("OnClickOK");
+
+        // Ten draws of a card and a chip each: the server takes the five that the magic cards pay for.
+        result.SetCards(store, 1, UIStore.BugType.Coins, fifty, null, "3", 0, 0, 0);
+        result.SendMessage("OnGUIContinueBuy");
+        TestGame.Until(() => !UISystem.Instance.IsLoading);
+        Assert.Equal(10, ResultCards(result).Count);
+        List<bool> chips = new List<bool>();
+        foreach (Transform row in result.m_UIGrid.transform)
+            chips.Add(row.GetComponent<StoreCard>().m_objClip.activeSelf);
+        Assert.Equal(new[] { false, false, false, false, false, true, true, true, true, true }, chips);
+    }
+
+    [Fact]
     public void TooFewCoinsTooLittleCashOrNoTicketsShowTheirBoxesAndTheServerRefusesWhatTheClientMissed()
     {
         // Bob: 1000 coins, no cash, no tickets.
