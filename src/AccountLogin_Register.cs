@@ -142,6 +142,10 @@ public class AccountLogin_Register : MonoBehaviour
             {
                 if (string.IsNullOrEmpty(www.error) == false)
                 {
+                    if (m_pobjCaptchaTex.collider != null)
+                    {
+                        m_pobjCaptchaTex.collider.enabled = true;
+                    }
                     return;
                 }
 
@@ -157,7 +161,7 @@ public class AccountLogin_Register : MonoBehaviour
                     {
                         if (string.IsNullOrEmpty(www2.error) == false)
                         {
-                            GetCaptcha();
+                            Invoke("GetCaptcha", 3f);
                             return;
                         }
 
@@ -267,7 +271,7 @@ public class AccountLogin_Register : MonoBehaviour
         }
         
 
-        System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*");
+        System.Text.RegularExpressions.Regex reg = new System.Text.RegularExpressions.Regex(@"^\w+([-+.]\w+)*@\w+([-.]\w+)*\.\w+([-.]\w+)*$");
         if (!reg.IsMatch(strName))
         {
             UISystem.Instance.OnLoadOK(gameObject);

@@ -268,9 +268,9 @@ public class HttpClient : MonoBehaviour
         if (ret != null)
         {
             m_pobjResponse2.Init(ret);
-            if (!ret["ret"].Equals(0))
+            if (!m_pobjResponse2.Success)
             {
-                DebugLog.Log("Operation \"" + url + "\" failed because " + ret["ret"].ToString());
+                DebugLog.Log("Operation \"" + url + "\" failed because " + m_pobjResponse2.Ret);
             }
             if (m_pfunErrorHandler2 != null)
                 m_pfunErrorHandler2(m_pobjResponse2);

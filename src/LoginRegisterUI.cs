@@ -148,7 +148,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
         }
         LitJson.JsonData appData = updateData[GameClient.Instance.m_strUmengChannel];
         string updateVersion = appData["appver"].ToString();
-        if (string.Compare(updateVersion, GameClient.Instance.m_strGameFullVersion) <= 0)
+        if (new System.Version(updateVersion).CompareTo(new System.Version(GameClient.Instance.m_strGameFullVersion)) <= 0)
         {
             this.m_bForcedUpdate = false;
             return;
@@ -360,6 +360,10 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                         }
                     });
             }
+        }
+        else
+        {
+            UISystem.Instance.OnLoadOK(this.gameObject);
         }
     }
 
@@ -999,6 +1003,17 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                             if (retInfo.Success)
                             {
                                 GameClient.Instance.LoadScene("update");
+                            }
+                            else
+                            {
+                                UISystem.Instance.OnLoadOK(this.gameObject);
+                                UISystem.Instance.CreateMessageBox(
+                                    "CommonWindows/Alpha_MsgBox",
+                                    (UnityEngine.GameObject layer) =>
+                                    {
+                                        Alpha_MsgBox msgBoxDialog = layer.GetComponent<Alpha_MsgBox>();
+                                        msgBoxDialog.Init("http_io", "dialog_sclose");
+                                    });
                             }
                         });
                 }));

@@ -129,6 +129,14 @@ internal class OnlineConfig : Singleton<OnlineConfig>
 				this.m_pobjData = this.m_pobjData["data"];
 				DebugLog.Log("OnlineConfig load local");
 				DebugLog.Log(this.m_pobjData.ToJson());
+				this.SetUpdateApp();
+				this.SetPaySwitch();
+				this.SetHttpTimeout();
+				this.SetLimitLv6Chat();
+				this.SetLimitGiftCode();
+				this.SetGuideBattle();
+				this.SetActivities();
+				this.SetAvater();
 			}
 		});
 	}

@@ -185,7 +185,13 @@ public class Response2
 
     public int Ret
     {
-        get { return (int)m_pobjData["ret"]; }
+        get
+        {
+            if (NetError || !m_pobjData.Contains("ret"))
+                return -1;
+
+            return int.Parse(m_pobjData["ret"].ToString());
+        }
     }
 
     public bool Success

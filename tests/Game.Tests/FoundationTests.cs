@@ -109,5 +109,9 @@ public class FoundationTests
         r2.Init(JsonMapper.ToObject("{\"ret\":1,\"message\":\"no\"}"));
         Assert.False(r2.Success);
         Assert.Equal("no", r2.ErrorMessage);
+        r2.Init(JsonMapper.ToObject("{\"message\":\"down\"}"));
+        Assert.Equal("down", r2.ErrorMessage);
+        r2.Init(JsonMapper.ToObject("{\"ret\":\"0\"}"));
+        Assert.True(r2.Success);
     }
 }

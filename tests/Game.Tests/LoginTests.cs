@@ -127,6 +127,11 @@ public class LoginTests : IDisposable
         screen.SendMessage("OnClickUDIDLogin");
         TestGame.Until(() => !UserPassportData.haveLoginCache());
         Assert.Equal("LoginRegisterUI", Top.name);
+
+        // In passport mode without a kept key there is nothing to ask: the screen stays free.
+        GameClient.Instance.m_eLoginEngry = GameClient.LoginEntry.Passport;
+        screen.SendMessage("OnClickUDIDLogin");
+        Assert.False(UISystem.Instance.IsLoading);
     }
 
     private AccountLogin_Register RegisterScreen()
@@ -279,6 +284,13 @@ public class LoginTests : IDisposable
         UntilMainScreen();
         Assert.Equal("Carol", UserData.Instance.Info.NickName);
 
+        // The user info can't be had after the game server's login (its session is lost): the
+        // network message.
+        MasterScreen(SDKManager.MasterPlatform.XiaoMi).SendMessage("OnClickAccountLogin");
+        HttpClient.Instance.SetFilter(ret => { if (ret.m_strRequestURL.Contains("MpLogin")) HttpClient.Instance.ClearCookie(); });
+        ChannelReply(XiaoMiSDK.Instance, "OnLoginCallback", "{\"uid\":\"carol\",\"session\":\"s\"}");
+        Assert.Equal("Network error, please try again.", Message());
+
         // A new account whose pick the master refuses (a stale passport) gets the network message; a
         // good pick of a channel player the game server does not know goes to the flashback.
         MasterScreen(SDKManager.MasterPlatform.XiaoMi).SendMessage("OnClickAccountLogin");
@@ -326,6 +338,11 @@ public class LoginTests : IDisposable
 
         LoginRegisterUI screen = UISystem.Instance.Root.GetComponent<LoginRegisterUI>();
         screen.UpdateApp(JsonMapper.ToObject("{\"android_en\":{\"appver\":\"0.9.1\",\"url\":\"u\",\"update\":2}}"));
+        Assert.Equal("Alpha_MsgBox", Top.name);
+        UISystem.Instance.Backward(Top);
+        // Versions count by their numbers: 1.10 is newer than 1.9.
+        GameClient.Instance.m_strGameFullVersion = "1.9";
+        screen.UpdateApp(JsonMapper.ToObject("{\"android_en\":{\"appver\":\"1.10\",\"url\":\"u\",\"update\":2}}"));
         Assert.Equal("Alpha_MsgBox", Top.name);
         UISystem.Instance.Backward(Top);
         screen.UpdateApp(JsonMapper.ToObject("{\"android_en\":{\"appver\":\"0.9.0\",\"url\":\"u\",\"update\":1},\"ios\":{}}"));
