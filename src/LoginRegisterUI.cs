@@ -1007,13 +1007,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                             else
                             {
                                 UISystem.Instance.OnLoadOK(this.gameObject);
-                                UISystem.Instance.CreateMessageBox(
-                                    "CommonWindows/Alpha_MsgBox",
-                                    (UnityEngine.GameObject layer) =>
-                                    {
-                                        Alpha_MsgBox msgBoxDialog = layer.GetComponent<Alpha_MsgBox>();
-                                        msgBoxDialog.Init("http_io", "dialog_sclose");
-                                    });
+                                RenbemexSDK.ShowAlphaMsgBox("http_io");
                             }
                         });
                 }));

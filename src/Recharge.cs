@@ -2230,10 +2230,7 @@ public class Recharge : MonoBehaviour {
 		{
 			DebugLog.Log(www.error);
 			UISystem.Instance.OnLoadOK(this.gameObject);
-			UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", (layer) => {
-				Alpha_MsgBox msgBox = layer.GetComponent<Alpha_MsgBox>();
-				msgBox.Init("pay_failed", "dialog_sclose");
-			});
+			RenbemexSDK.ShowAlphaMsgBox("pay_failed");
 			return;
 		}
 		
@@ -2259,10 +2256,7 @@ public class Recharge : MonoBehaviour {
 			DebugLog.Log(www.error);
 			UISystem.Instance.OnLoadOK(this.gameObject);
 			checkCount = 0;
-			UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", (layer) => {
-				Alpha_MsgBox msgBox = layer.GetComponent<Alpha_MsgBox>();
-				msgBox.Init("yibaoRechargeFailed", "dialog_sclose");
-			});
+			RenbemexSDK.ShowAlphaMsgBox("yibaoRechargeFailed");
 			return;
 		}
 		JsonData js = HttpClient.Instance.Process(www);

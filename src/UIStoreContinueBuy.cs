@@ -280,14 +280,7 @@ public class UIStoreContinueBuy:MonoBehaviour
         m_n32CoinsCardCount--;
         if (ret.Success)
         {
-            if(string.IsNullOrEmpty(m_strCardIDs))
-            {
-                m_strCardIDs = (string)ret.Data;
-            }
-            else
-            {
-                m_strCardIDs = m_strCardIDs + "_" + (string)ret.Data;
-            }
+            m_strCardIDs += (string.IsNullOrEmpty(m_strCardIDs) ? "" : "_") + (string)ret.Data;
             UserData.Instance.Info.Coins -= m_n32CutCoins;
 
             if (ret.Body.Contains("chips"))

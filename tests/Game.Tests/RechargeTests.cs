@@ -230,6 +230,7 @@ public class RechargeTests : IClassFixture<ServerFixture>
         GameClient.Instance.m_strYeePayUrl = "http://127.0.0.1:1/";
         CardForm(recharge, 1);
         Assert.Contains("Connection refused", PrintedUntil(() => Pay(recharge, "ABCDE1234567890", "12345678"), "refused"));
+        FrameLoop.Frame();
         Assert.Equal("Payment failed.", TopMessage());
         Assert.False(UISystem.Instance.IsLoading);
         UISystem.Instance.Backward(UISystem.Instance.Top);
