@@ -266,6 +266,7 @@ public static class Master
 				}
 				else
 				{
+					Master.currentServer = null;
 					DebugLog.LogError("no GameServer list!");
 				}
 				if (Master.currentServer != null)
