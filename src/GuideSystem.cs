@@ -153,12 +153,12 @@ public class GuideSystem : Singleton<GuideSystem>
                 }
                 if (localAwards.Contains("Card_Merger"))
                 {
-                    string[] card_O = localAwards["Card_Merger"].ToString().Split('_');
-                    BonusShow.AddBonus("Cards_" + card_O[0] + "_" + card_O[1]);
-                    for(int i = 0; i < (int)int.Parse(card_O[1]); i ++)
+                    string[] cardMerger = localAwards["Card_Merger"].ToString().Split('_');
+                    BonusShow.AddBonus("Cards_" + cardMerger[0] + "_" + cardMerger[1]);
+                    for(int i = 0; i < int.Parse(cardMerger[1]); i ++)
                     {
                         if (receivePieceInGuide)
-                            m_pobjParent.m_queUIControllList.Enqueue("Card_" + card_O[0]);
+                            m_pobjParent.m_queUIControllList.Enqueue("Card_" + cardMerger[0]);
                     }
                 }
                 if (localAwards.Contains("Runes"))
@@ -796,7 +796,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["2"].AddStep(chap09);
 
         Step chap10 = new Step(m_objGuidesData["2"]);
-        chap10.n32Step = (int)step++;
+        chap10.n32Step = step++;
         chap10.opDialog = "Guide/Dialog_ClickButtonCardGroup";
         chap10.startCondition = GuideCondition.None;
         chap10.finishCondition = GuideCondition.EnterCardRuneGroup;
@@ -806,7 +806,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["2"].AddStep(chap10);
 
 		Step chap11 = new Step(m_objGuidesData["2"]);
-        chap11.n32Step = (int)step++;
+        chap11.n32Step = step++;
         chap11.opDialog = "Guide/CardSetting_Dialog";
         chap11.startCondition = GuideCondition.None;
         chap11.finishCondition = GuideCondition.EnterSetCard;
@@ -820,7 +820,7 @@ public class GuideSystem : Singleton<GuideSystem>
 
 
         Step chap12 = new Step(m_objGuidesData["2"]);
-        chap12.n32Step = (int)step++;
+        chap12.n32Step = step++;
         chap12.opDialog = "Guide/Cards_Runes_Cancel_Dialog";
         chap12.startCondition = GuideCondition.None;
         chap12.finishCondition = GuideCondition.ClickCard;
@@ -830,7 +830,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["2"].AddStep(chap12);     
 
         Step chap13 = new Step(m_objGuidesData["2"]);
-        chap13.n32Step = (int)step++;
+        chap13.n32Step = step++;
 
         chap13.opDialog = "Guide/Cards_Runes_Cancel_Dialog";
         chap13.startCondition = GuideCondition.None;
@@ -841,7 +841,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["2"].AddStep(chap13);
 
         Step chap14 = new Step(m_objGuidesData["2"]);
-        chap14.n32Step = (int)step++;
+        chap14.n32Step = step++;
         chap14.opDialog = "Guide/Dialog_ClickButtonSave";
         chap14.startCondition = GuideCondition.None;
         chap14.finishCondition = GuideCondition.EnterCardRuneGroup;
@@ -851,14 +851,14 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["2"].AddStep(chap14);
 
         Step chap15 = new Step(m_objGuidesData["2"]);
-        chap15.n32Step = (int)step++;
+        chap15.n32Step = step++;
         chap15.opDialog = "Guide/Button_Back";
         chap15.startCondition = GuideCondition.None;
         chap15.finishCondition = GuideCondition.ClickButtonBack;
         m_objGuidesData["2"].AddStep(chap15);
 		
         Step chap16 = new Step(m_objGuidesData["2"]);
-        chap16.n32Step = (int)step++;
+        chap16.n32Step = step++;
         chap16.opDialog = "Guide/Dialog_ClickStage1_2";
         chap16.startCondition = GuideCondition.None;
         chap16.finishCondition = GuideCondition.EnterStageUI;
@@ -867,7 +867,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["2"].AddStep(chap16);
 
         Step chap17 = new Step(m_objGuidesData["2"]);
-        chap17.n32Step = (int)step++;
+        chap17.n32Step = step++;
         chap17.opDialog = "Guide/Battle_Dialog";
         chap17.startCondition = GuideCondition.None;
         chap17.finishCondition = GuideCondition.EnterBattleUI;
@@ -882,7 +882,7 @@ public class GuideSystem : Singleton<GuideSystem>
         int step = 1;
         
         Step chap04 = new Step(m_objGuidesData["12"]);
-        chap04.n32Step = (int)step++;
+        chap04.n32Step = step++;
         chap04.opDialog = "Guide/ShowStaminaEmpty_Dialog";
         chap04.startCondition = GuideCondition.None;
         chap04.finishCondition = GuideCondition.EnergyEmpty;
@@ -890,7 +890,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["12"].AddStep(chap04);
 
         Step chap05 = new Step(m_objGuidesData["12"]);
-        chap05.n32Step = (int)step++;
+        chap05.n32Step = step++;
         chap05.opDialog = "Guide/ClickAddStimateBtn_Dialog";
         chap05.startCondition = GuideCondition.None;
         chap05.finishCondition = GuideCondition.EnterPurchaseUI;
@@ -902,7 +902,7 @@ public class GuideSystem : Singleton<GuideSystem>
     {
         int step = 1;
         Step chap01 = new Step(m_objGuidesData["13"]);
-        chap01.n32Step = (int)step++;
+        chap01.n32Step = step++;
         chap01.strId = "fchargeguide1";
         chap01.leftPerson = "112_0";
         chap01.leftName = Singleton<LanguageSystem>.Instance.IDTable.GetUIString("muyewang");
@@ -914,35 +914,35 @@ public class GuideSystem : Singleton<GuideSystem>
 
 		
         Step chap02 = new Step(m_objGuidesData["13"]);
-        chap02.n32Step = (int)step++;
+        chap02.n32Step = step++;
         chap02.opDialog = "Guide/Dialog_ClickFirstRechargeBtn";
         chap02.startCondition = GuideCondition.None;
         chap02.finishCondition = GuideCondition.EnterShowRechargeUI;    
         m_objGuidesData["13"].AddStep(chap02);
 
         Step chap03 = new Step(m_objGuidesData["13"]);
-        chap03.n32Step = (int)step++;
+        chap03.n32Step = step++;
         chap03.opDialog = "Guide/ShowRecharge_benefit";
         chap03.startCondition = GuideCondition.None;
         chap03.finishCondition = GuideCondition.Tap;
         m_objGuidesData["13"].AddStep(chap03);
 
         Step chap04 = new Step(m_objGuidesData["13"]);
-        chap04.n32Step = (int)step++;
+        chap04.n32Step = step++;
         chap04.opDialog = "Guide/ClickDetailCard_Dialog";
         chap04.startCondition = GuideCondition.None;
         chap04.finishCondition = GuideCondition.EnterCardDetailUI;
         m_objGuidesData["13"].AddStep(chap04);       
 
         Step chap05 = new Step(m_objGuidesData["13"]);
-        chap05.n32Step = (int)step++;
+        chap05.n32Step = step++;
         chap05.opDialog = "Guide/ClickDetailCard_Dialog2";
         chap05.startCondition = GuideCondition.None;
         chap05.finishCondition = GuideCondition.EnterCardDetailUI;
         m_objGuidesData["13"].AddStep(chap05);
 
         Step chap06 = new Step(m_objGuidesData["13"]);
-        chap06.n32Step = (int)step++;
+        chap06.n32Step = step++;
         chap06.opDialog = "Guide/Dialog_ClickRechargeBtn";
         chap06.startCondition = GuideCondition.None;
         chap06.finishCondition = GuideCondition.ClickRechageBtn;
@@ -1007,7 +1007,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["11"].AddStep(chap04);	
         
         Step chap05 = new Step(m_objGuidesData["11"]);
-        chap05.n32Step = (int)step++;
+        chap05.n32Step = step++;
         chap05.opDialog = "Guide/FlyCard";
         chap05.startCondition = GuideCondition.None;
         chap05.finishCondition = GuideCondition.FlyCard003Finish;
@@ -1036,7 +1036,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["11"].AddStep(chap07);
         
         Step chap09 = new Step(m_objGuidesData["11"]);
-        chap09.n32Step = (int)step++;
+        chap09.n32Step = step++;
         chap09.opDialog = "Guide/FlyCard";
         chap09.startCondition = GuideCondition.None;
         chap09.finishCondition = GuideCondition.FlyCard001Finish;
@@ -1056,7 +1056,7 @@ public class GuideSystem : Singleton<GuideSystem>
         
         
 		Step chap08 = new Step(m_objGuidesData["11"]);
-        chap08.n32Step = (int)step++;
+        chap08.n32Step = step++;
         chap08.opDialog = "Guide/FlyCard";
         chap08.startCondition = GuideCondition.None;
         chap08.finishCondition = GuideCondition.FlyCard002Finish;
@@ -1196,21 +1196,21 @@ public class GuideSystem : Singleton<GuideSystem>
 
         //strengthen card
         Step chap06 = new Step(m_objGuidesData["3"]);
-        chap06.n32Step = (int)step++;
+        chap06.n32Step = step++;
         chap06.opDialog = "Guide/StrengthCard_Dialog";
         chap06.startCondition = GuideCondition.None;
         chap06.finishCondition = GuideCondition.EnterStrengthCard;
         m_objGuidesData["3"].AddStep(chap06);
 
         Step chap07 = new Step(m_objGuidesData["3"]);
-        chap07.n32Step = (int)step++;
+        chap07.n32Step = step++;
         chap07.opDialog = "Guide/Strength_SelectTarget";
         chap07.startCondition = GuideCondition.None;
         chap07.finishCondition = GuideCondition.EnterSelectInterface;
         m_objGuidesData["3"].AddStep(chap07);
 
         Step chap08 = new Step(m_objGuidesData["3"]);
-        chap08.n32Step = (int)step++;
+        chap08.n32Step = step++;
         chap08.opDialog = "Guide/Strength_SelectCard1_Dialog";
         chap08.startCondition = GuideCondition.None;
         chap08.finishCondition = GuideCondition.ClickCard;
@@ -1220,21 +1220,21 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["3"].AddStep(chap08);
 
         Step chap09 = new Step(m_objGuidesData["3"]);
-        chap09.n32Step = (int)step++;      
+        chap09.n32Step = step++;      
         chap09.opDialog = "Guide/Button_Back";
         chap09.startCondition = GuideCondition.None;
         chap09.finishCondition = GuideCondition.EnterStrengthCard;
         m_objGuidesData["3"].AddStep(chap09);
 
         Step chap10 = new Step(m_objGuidesData["3"]);
-        chap10.n32Step = (int)step++;
+        chap10.n32Step = step++;
         chap10.opDialog = "Guide/Strength_SelectMaterial_Dialog";
         chap10.startCondition = GuideCondition.None;
         chap10.finishCondition = GuideCondition.EnterSelectInterface;
         m_objGuidesData["3"].AddStep(chap10);
 
         Step chap11 = new Step(m_objGuidesData["3"]);
-        chap11.n32Step = (int)step++;
+        chap11.n32Step = step++;
         chap11.opDialog = "Guide/Strength_SelectCard1_Dialog";
         chap11.startCondition = GuideCondition.None;
         chap11.finishCondition = GuideCondition.ClickCard;
@@ -1244,7 +1244,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["3"].AddStep(chap11);
 
         Step chap12 = new Step(m_objGuidesData["3"]);
-        chap12.n32Step = (int)step++;
+        chap12.n32Step = step++;
         chap12.opDialog = "Guide/Strength_SelectCard1_Dialog";
         chap12.startCondition = GuideCondition.None;
         chap12.finishCondition = GuideCondition.ClickCard;
@@ -1254,7 +1254,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["3"].AddStep(chap12);
 
         Step chap13 = new Step(m_objGuidesData["3"]);
-        chap13.n32Step = (int)step++;
+        chap13.n32Step = step++;
         chap13.opDialog = "Guide/Strength_SelectCard1_Dialog";
         chap13.startCondition = GuideCondition.None;
         chap13.finishCondition = GuideCondition.ClickCard;
@@ -1264,7 +1264,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["3"].AddStep(chap13);
 
         Step chap14 = new Step(m_objGuidesData["3"]);
-        chap14.n32Step = (int)step++;
+        chap14.n32Step = step++;
         chap14.opDialog = "Guide/Strength_SelectCard1_Dialog";
         chap14.startCondition = GuideCondition.None;
         chap14.finishCondition = GuideCondition.ClickCard;
@@ -1274,21 +1274,21 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["3"].AddStep(chap14);
 
         Step chap15 = new Step(m_objGuidesData["3"]);
-        chap15.n32Step = (int)step++;      
+        chap15.n32Step = step++;      
         chap15.opDialog = "Guide/Button_Back";
         chap15.startCondition = GuideCondition.None;
         chap15.finishCondition = GuideCondition.EnterStrengthCard;
         m_objGuidesData["3"].AddStep(chap15);
         
         Step chap16 = new Step(m_objGuidesData["3"]);
-        chap16.n32Step = (int)step++;
+        chap16.n32Step = step++;
         chap16.opDialog = "Guide/Strength2_Dialog";
         chap16.startCondition = GuideCondition.None;
         chap16.finishCondition = GuideCondition.EnterStrengthResult;
         m_objGuidesData["3"].AddStep(chap16);      
 
         Step chap17 = new Step(m_objGuidesData["3"]);
-        chap17.n32Step = (int)step++;
+        chap17.n32Step = step++;
         chap17.strId = "strengthguide05";
         chap17.leftPerson = "112_1";
         chap17.leftName = m_strNpc_MuYeWan;
@@ -1352,7 +1352,7 @@ public class GuideSystem : Singleton<GuideSystem>
 
         //click button card manager
         Step chap05 = new Step(m_objGuidesData["4"]);
-        chap05.n32Step = (int)step++;
+        chap05.n32Step = step++;
         chap05.opDialog = "Guide/Dialog_ClickButtonCardGroup_Rune";
         chap05.startCondition = GuideCondition.None;
         chap05.finishCondition = GuideCondition.EnterCardRuneGroup;
@@ -1360,7 +1360,7 @@ public class GuideSystem : Singleton<GuideSystem>
 
         //click button set
         Step chap06 = new Step(m_objGuidesData["4"]);
-        chap06.n32Step = (int)step++;
+        chap06.n32Step = step++;
         chap06.opDialog = "Guide/Dialog_ClickButtonSetRune";
         chap06.startCondition = GuideCondition.None;
         chap06.finishCondition = GuideCondition.EnterSetRune;
@@ -1370,7 +1370,7 @@ public class GuideSystem : Singleton<GuideSystem>
 
         //click rune
         Step chap07 = new Step(m_objGuidesData["4"]);
-        chap07.n32Step = (int)step++;
+        chap07.n32Step = step++;
         chap07.opDialog = "Guide/Cards_Runes_Cancel_Dialog";
         chap07.startCondition = GuideCondition.None;
         chap07.finishCondition = GuideCondition.ClickRune;
@@ -1382,14 +1382,14 @@ public class GuideSystem : Singleton<GuideSystem>
 
         //click button save
         Step chap08 = new Step(m_objGuidesData["4"]);
-        chap08.n32Step = (int)step++;
+        chap08.n32Step = step++;
         chap08.opDialog = "Guide/Dialog_ClickButtonSave";
         chap08.startCondition = GuideCondition.None;
         chap08.finishCondition = GuideCondition.EnterCardRuneGroup;
         m_objGuidesData["4"].AddStep(chap08);
 
         Step chap09 = new Step(m_objGuidesData["4"]);
-        chap09.n32Step = (int)step++;
+        chap09.n32Step = step++;
         chap09.strId = "fuwenguide05";
         chap09.rightPerson = "112_1";
         chap09.rightName = m_strNpc_MuYeWan;
@@ -1399,7 +1399,7 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["4"].AddStep(chap09);
 
         Step chap10 = new Step(m_objGuidesData["4"]);
-        chap10.n32Step = (int)step++;
+        chap10.n32Step = step++;
         chap10.strId = "fuwenguide06";
         chap10.rightPerson = "112_1";
         chap10.rightName = m_strNpc_MuYeWan;
@@ -1409,14 +1409,14 @@ public class GuideSystem : Singleton<GuideSystem>
         m_objGuidesData["4"].AddStep(chap10);
 
         Step chap11 = new Step(m_objGuidesData["4"]);
-        chap11.n32Step = (int)step++;
+        chap11.n32Step = step++;
         chap11.opDialog = "Guide/Rune_Detail_Dialog";
         chap11.startCondition = GuideCondition.None;
         chap11.finishCondition = GuideCondition.ClickRune;
         m_objGuidesData["4"].AddStep(chap11);
 
         Step chap12 = new Step(m_objGuidesData["4"]);
-        chap12.n32Step = (int)step++;
+        chap12.n32Step = step++;
         chap12.strId = "fuwenguide07";
         chap12.rightPerson = "112_1";
         chap12.rightName = m_strNpc_MuYeWan;
@@ -1897,16 +1897,16 @@ public class GuideSystem : Singleton<GuideSystem>
         //Flashback battle before the main interface
         if (!MainInterface.S_IsCompletionFlash())
         {
-            Guide mazeGuide00 = new Guide();      
-            mazeGuide00.m_strGuideID = "0";
-            mazeGuide00.m_strPrevious = null;
-            mazeGuide00.m_n32Priority = 1;
-            mazeGuide00.AddCondition(GuideCondition.BattleDialogue);
-            mazeGuide00.m_strStartUIPath = null;
-            mazeGuide00.m_LogicFinish = 8;
-            mazeGuide00.m_StepMax = 8;
-            mazeGuide00.m_strTDTag = "flashback";
-            m_objGuidesData.Add(mazeGuide00.m_strGuideID, mazeGuide00);
+            Guide flashbackGuide00 = new Guide();      
+            flashbackGuide00.m_strGuideID = "0";
+            flashbackGuide00.m_strPrevious = null;
+            flashbackGuide00.m_n32Priority = 1;
+            flashbackGuide00.AddCondition(GuideCondition.BattleDialogue);
+            flashbackGuide00.m_strStartUIPath = null;
+            flashbackGuide00.m_LogicFinish = 8;
+            flashbackGuide00.m_StepMax = 8;
+            flashbackGuide00.m_strTDTag = "flashback";
+            m_objGuidesData.Add(flashbackGuide00.m_strGuideID, flashbackGuide00);
             BuildGuide_0Data();
             m_FlashbackInit = true;
         }
