@@ -452,14 +452,14 @@ public class AccountLogin_Register : MonoBehaviour
 
     public static void Flashback(GameObject g)
     {
-        HttpClient.Instance.Request("login.php?do=cdnurl", null, new HttpClient.OnResponse(delegate(Response ret3)
+        HttpClient.Instance.Request("login.php?do=cdnurl", null, new HttpClient.OnResponse(delegate(Response ret)
         {
-            if (!ret3.Success)
+            if (!ret.Success)
             {
                 return;
             }
-            DebugLog.Log("cdnurl:" + ret3.Data["cdnurl"].ToString());
-            ResourceSystem.Instance.SetUpdateUrl(ret3.Data["cdnurl"].ToString());
+            DebugLog.Log("cdnurl:" + ret.Data["cdnurl"].ToString());
+            ResourceSystem.Instance.SetUpdateUrl(ret.Data["cdnurl"].ToString());
             ResourceSystem.Instance.Check(new Callback(delegate()
                     {
 

@@ -142,16 +142,16 @@ public class AccountLogin_ServerList : MonoBehaviour
         if (GameClient.Instance.isSpp)
         {
             GameObject loginGameObject = UISystem.Instance.Backward(gameObject);
-            AccountLogin_Register alr = loginGameObject.GetComponent<AccountLogin_Register>();
-            if (alr != null)
+            AccountLogin_Register register = loginGameObject.GetComponent<AccountLogin_Register>();
+            if (register != null)
             {
-                alr.SetSelect(m_strSelectID);
+                register.SetSelect(m_strSelectID);
             }
 
-            AccountLogin_Login ral = loginGameObject.GetComponent<AccountLogin_Login>();
-            if (ral != null)
+            AccountLogin_Login login = loginGameObject.GetComponent<AccountLogin_Login>();
+            if (login != null)
             {
-                ral.SetSelect(m_strSelectID);
+                login.SetSelect(m_strSelectID);
             }
         }
         else if (GameClient.Instance.isMaster)
@@ -163,8 +163,7 @@ public class AccountLogin_ServerList : MonoBehaviour
                     Master.currentServer = Master.serverListInfo[i];
                 }
             }
-            string str = PlayerPrefs.GetString("Master_User");
-            JsonData json = JsonMapper.ToObject(str);
+            JsonData json = JsonMapper.ToObject(PlayerPrefs.GetString("Master_User"));
             UserPassportData.writeMaster(json, Master.currentServer);
             if (GameClient.Instance.hasPlatform(SDKManager.MasterPlatform.Kudong))
             {

@@ -29,9 +29,8 @@ public static class GameServerLogin
         string strAppDeviceToken, strKey, strUserName;
         var strTimestamp = UserPassportData.Timestamp;
         string strUDID, strPassword;
-        var strDeviceToken = string.Empty;
         strUDID = GameClient.Instance.UDID;
-        strAppDeviceToken = strDeviceToken;
+        strAppDeviceToken = string.Empty;
 
         //游戏服分配接口返回
         strKey = UserPassportData.Key;

@@ -113,8 +113,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                 }
             }
         }
-        UISprite[] sprites;
-        sprites = this.gameObject.transform.GetComponentsInChildren<UISprite>();
+        UISprite[] sprites = this.gameObject.transform.GetComponentsInChildren<UISprite>();
         foreach (UISprite sprite in sprites)
         {
             if (sprite.atlas.name != "ui_text")
@@ -163,9 +162,9 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                     Agree_Cancel_MsgBox msgBoxDialog = layer.GetComponent<Agree_Cancel_MsgBox>();
                     msgBoxDialog.Init("updateTxt2");
                     msgBoxDialog.SetCallback(
-                        (int retu) => 
+                        (int ret) => 
                         {
-                            if (retu == 1)
+                            if (ret == 1)
                             {
                                 GameClient.Instance.Plugin.Call("UpdateApk", new object[] { LoginRegisterUI.s_updateURL });
                             }
@@ -213,7 +212,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
     {
     }
 
-    private bool isNotReachable()
+    private bool isReachable()
     {
         if (UnityEngine.Application.internetReachability == UnityEngine.NetworkReachability.NotReachable)
         {
@@ -222,8 +221,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                 (UnityEngine.GameObject layer) =>
                 {
                     Alpha_MsgBox msgBoxDialog = layer.GetComponent<Alpha_MsgBox>();
-                    string str = Singleton<LanguageSystem>.Instance.IDTable.GetUIString("networkSettingsUnavailable");
-                    msgBoxDialog.setInfoText(str);
+                    msgBoxDialog.setInfoText(Singleton<LanguageSystem>.Instance.IDTable.GetUIString("networkSettingsUnavailable"));
                     msgBoxDialog.setHintsID("dialog_sclose");
                 });
             return false;
@@ -233,7 +231,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
 
     private void OnClickUDIDLogin()
     {
-        if (!this.isNotReachable())
+        if (!this.isReachable())
         {
             return;
         }
@@ -395,7 +393,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
 
     private void OnClickAccountLogin()
     {
-        if (!this.isNotReachable())
+        if (!this.isReachable())
         {
             return;
         }
@@ -453,10 +451,10 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                 {
                     P91SDK.Instance.Login(
                         new CallbackInt(
-                            (ret2) =>
+                            (ret) =>
                             {
                                 DebugLog.Log("Should start login now!");
-                                if (ret2 == 0)
+                                if (ret == 0)
                                 {
                                     UISystem.Instance.ShowLoading(this.gameObject);
                                     Master.Login(new HttpClient.OnResponse(this.OnMasterLogin));
@@ -491,10 +489,10 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                 {
                     XiaoMiSDK.Instance.Login(
                         new CallbackInt(
-                            (ret2) =>
+                            (ret) =>
                             {
                                 DebugLog.Log("Should start login now!");
-                                if (ret2 == 0)
+                                if (ret == 0)
                                 {
                                     UISystem.Instance.ShowLoading(this.gameObject);
                                     Master.Login(new HttpClient.OnResponse(this.OnMasterLogin));
@@ -531,9 +529,9 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                     {
                         P360SDK.Instance.Logout(
                             new CallbackInt(
-                                (ret2) =>
+                                (ret) =>
                                 {
-                                    if (ret2 == 0)
+                                    if (ret == 0)
                                     {
                                         UISystem.Instance.ShowLoading(this.gameObject);
                                         Master.Login(new HttpClient.OnResponse(this.OnMasterLogin));
@@ -548,10 +546,10 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
                     {
                         P360SDK.Instance.Login(
                             new CallbackInt(
-                                (ret2) =>
+                                (ret) =>
                                 {
                                     DebugLog.Log("Should start login now!");
-                                    if (ret2 == 0)
+                                    if (ret == 0)
                                     {
                                         UISystem.Instance.ShowLoading(this.gameObject);
                                         Master.Login(new HttpClient.OnResponse(this.OnMasterLogin));
@@ -568,9 +566,9 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
             {
                 LenovoSDK.Instance.Login(
                     new CallbackInt(
-                        (ret2) =>
+                        (ret) =>
                         {
-                            if (ret2 == 0)
+                            if (ret == 0)
                             {
                                 UISystem.Instance.ShowLoading(this.gameObject);
                                 Master.Login(new HttpClient.OnResponse(this.OnMasterLogin));
@@ -854,8 +852,8 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
             {
                 if (Renbemex.SPP.ServerInfo != null)
                 {
-                    System.Collections.Generic.Dictionary<string, object> params2 = new System.Collections.Generic.Dictionary<string, object>();
-                    params2.Add("step", "startSppLogin");
+                    System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
+                    parameters.Add("step", "startSppLogin");
                     UISystem.Instance.CreateLayer("LoginRegister/AccountLogin/AccountLogin");
                 }
                 else
@@ -1137,8 +1135,7 @@ public class LoginRegisterUI : UnityEngine.MonoBehaviour
 
     private bool ShowPrivacy()
     {
-        bool result = false;
-        return result;
+        return false;
     }
 
     private void ServerSwitchInit()

@@ -298,15 +298,15 @@ public static class Master
 
 	public static void Pselect(HttpClient.OnResponse callback)
 	{
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("plat", UserPassportData.Plat);
-		wWWForm.AddField("uin", UserPassportData.Uin);
-		wWWForm.AddField("nick", UserPassportData.UserName);
-		wWWForm.AddField("time", UserPassportData.Timestamp);
-		wWWForm.AddField("sign", UserPassportData.Sign);
-		wWWForm.AddField("GS_ID", UserPassportData.GameServerID);
-		wWWForm.AddField("MUid", UserPassportData.Uid);
-		HttpClient.Instance.RequestUrl(GameClient.Instance.m_strMasterLoginURL + "mpassport.php?do=Pselect" + GameClient.Instance.Param, wWWForm, delegate(Response ret)
+		WWWForm form = new WWWForm();
+		form.AddField("plat", UserPassportData.Plat);
+		form.AddField("uin", UserPassportData.Uin);
+		form.AddField("nick", UserPassportData.UserName);
+		form.AddField("time", UserPassportData.Timestamp);
+		form.AddField("sign", UserPassportData.Sign);
+		form.AddField("GS_ID", UserPassportData.GameServerID);
+		form.AddField("MUid", UserPassportData.Uid);
+		HttpClient.Instance.RequestUrl(GameClient.Instance.m_strMasterLoginURL + "mpassport.php?do=Pselect" + GameClient.Instance.Param, form, delegate(Response ret)
 		{
 			if (callback != null)
 			{
@@ -317,15 +317,15 @@ public static class Master
 
 	public static void Pcheck(HttpClient.OnResponse callback)
 	{
-		WWWForm wWWForm = new WWWForm();
-		wWWForm.AddField("plat", UserPassportData.Plat);
-		wWWForm.AddField("uin", UserPassportData.Uin);
-		wWWForm.AddField("nick", UserPassportData.UserName);
-		wWWForm.AddField("time", UserPassportData.Timestamp);
-		wWWForm.AddField("sign", UserPassportData.Sign);
-		wWWForm.AddField("GS_ID", UserPassportData.GameServerID);
-		wWWForm.AddField("MUid", UserPassportData.Uid);
-		HttpClient.Instance.RequestUrl(GameClient.Instance.m_strMasterLoginURL + "mpassport.php?do=Pcheck" + GameClient.Instance.Param, wWWForm, delegate(Response ret)
+		WWWForm form = new WWWForm();
+		form.AddField("plat", UserPassportData.Plat);
+		form.AddField("uin", UserPassportData.Uin);
+		form.AddField("nick", UserPassportData.UserName);
+		form.AddField("time", UserPassportData.Timestamp);
+		form.AddField("sign", UserPassportData.Sign);
+		form.AddField("GS_ID", UserPassportData.GameServerID);
+		form.AddField("MUid", UserPassportData.Uid);
+		HttpClient.Instance.RequestUrl(GameClient.Instance.m_strMasterLoginURL + "mpassport.php?do=Pcheck" + GameClient.Instance.Param, form, delegate(Response ret)
 		{
 			if (callback != null)
 			{
