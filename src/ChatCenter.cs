@@ -624,21 +624,21 @@ public class ChatCenter : MonoBehaviour
         UserData.Instance.Legion = new UserLegion(res.Data);
 
 
-        String[] jobList = new String[1];
+        String[] formatInfo = new String[1];
 
         if (UserData.Instance.Legion.LegionID == 0)
         {
-            jobList[0] = UserData.Instance.Legion.LegionName;
+            formatInfo[0] = UserData.Instance.Legion.LegionName;
             UISystem.Instance.BroadcastMessage("Chat_RejectLegion");
         }
         else
         {
-            jobList[0] = UserData.Instance.Legion.LegionName;
+            formatInfo[0] = UserData.Instance.Legion.LegionName;
             UISystem.Instance.BroadcastMessage("Chat_EnterLegion");
         }
         UISystem.Instance.CreateMessageBox("CommonWindows/Alpha_MsgBox", delegate(GameObject layer){
             Alpha_MsgBox msgBox = layer.GetComponent<Alpha_MsgBox>();
-            msgBox.setFormatInfo(jobList);
+            msgBox.setFormatInfo(formatInfo);
             if (UserData.Instance.Legion.LegionID == 0)
             {
                 msgBox.Init("chat_exitlegion", "dialog_sclose");

@@ -538,8 +538,8 @@ public class MainInterface : MonoBehaviour
             UISystem.Instance.CreateLayer("Activity/ActivityInterface",
                 delegate(GameObject layer)
                 {
-                    ActivityInterface Water = layer.GetComponent<ActivityInterface>();
-                    Water.Init(m_JsActivitys, m_ServerTime);
+                    ActivityInterface activity = layer.GetComponent<ActivityInterface>();
+                    activity.Init(m_JsActivitys, m_ServerTime);
                 });
         }
     }

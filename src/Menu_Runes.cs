@@ -61,12 +61,12 @@ public class Menu_Runes : MonoBehaviour
 			dict[res.Data["RuneIds"][i].ToString()] = null;
 		}
 
-		RuneInfo[]  daters= Singleton<RuneDataBase>.Instance.GetRunes(RuneMask.RUNE_MASK_ALL);
-		for (int i = 0; i < daters.Length; i++)
+		RuneInfo[]  runes= Singleton<RuneDataBase>.Instance.GetRunes(RuneMask.RUNE_MASK_ALL);
+		for (int i = 0; i < runes.Length; i++)
 		{
 			// Runes with a Property outside 1–4 get no element, since there is no list to file
 			// them in.
-			if (Int32.Parse(daters[i].Property) < 1 || Int32.Parse(daters[i].Property) > 4)
+			if (Int32.Parse(runes[i].Property) < 1 || Int32.Parse(runes[i].Property) > 4)
 				continue;
 			
 			GameObject obj = Instantiate(m_objElementPrefab) as GameObject;
@@ -75,12 +75,12 @@ public class Menu_Runes : MonoBehaviour
 			obj.transform.localScale = Vector3.one;
 			// The RuneId is padded to ten digits, so a name like "2_3_0000000042" sorts by
 			// Property, then Star text, then numeric id.
-			string tempId = Int32.Parse(daters[i].RuneId).ToString("0000000000");
-			obj.name = daters[i].Property + "_" + daters[i].Star + "_" + tempId;
-			obj.GetComponent<RuneElement>().Init(daters[i]);
+			string tempId = Int32.Parse(runes[i].RuneId).ToString("0000000000");
+			obj.name = runes[i].Property + "_" + runes[i].Star + "_" + tempId;
+			obj.GetComponent<RuneElement>().Init(runes[i]);
 			// A rune counts as owned when its id came back in the server reply.
-			obj.GetComponent<RuneElement>().Active(daters[i], dict.ContainsKey(daters[i].RuneId));
-			m_objRunes[Int32.Parse(daters[i].Property) - 1].Add(obj);
+			obj.GetComponent<RuneElement>().Active(runes[i], dict.ContainsKey(runes[i].RuneId));
+			m_objRunes[Int32.Parse(runes[i].Property) - 1].Add(obj);
 		}
 
 		m_objGrids.Reposition();
