@@ -295,8 +295,7 @@ public class HttpClient : MonoBehaviour
         byte[] buff = null;
         if (data != null)
         {
-            var str = data.ToJson();
-            buff = System.Text.Encoding.UTF8.GetBytes(str);
+            buff = System.Text.Encoding.UTF8.GetBytes(data.ToJson());
         }
 
         WWW www = new WWW(url, buff, m_hashHeaders);

@@ -184,18 +184,18 @@ internal class OnlineConfig : Singleton<OnlineConfig>
 		{
 			return;
 		}
-		int num = 0;
+		int style = 0;
 		JsonData jsonData = this.m_pobjData["Lv6Chat"];
-		string mstrTDChannel = GameClient.Instance.m_strTDChannel;
-		if (jsonData.Contains(mstrTDChannel))
+		string channel = GameClient.Instance.m_strTDChannel;
+		if (jsonData.Contains(channel))
 		{
-			num = int.Parse(jsonData[mstrTDChannel]["style"].ToString());
+			style = int.Parse(jsonData[channel]["style"].ToString());
 		}
 		else
 		{
-			num = int.Parse(jsonData["default"]["style"].ToString());
+			style = int.Parse(jsonData["default"]["style"].ToString());
 		}
-		this.m_bLimitLv6Chat = (num == 0);
+		this.m_bLimitLv6Chat = (style == 0);
 	}
 
 	private void SetLimitGiftCode()
@@ -204,18 +204,18 @@ internal class OnlineConfig : Singleton<OnlineConfig>
 		{
 			return;
 		}
-		int num = 0;
+		int style = 0;
 		JsonData jsonData = this.m_pobjData["GiftCode"];
-		string mstrTDChannel = GameClient.Instance.m_strTDChannel;
-		if (jsonData.Contains(mstrTDChannel))
+		string channel = GameClient.Instance.m_strTDChannel;
+		if (jsonData.Contains(channel))
 		{
-			num = int.Parse(jsonData[mstrTDChannel]["style"].ToString());
+			style = int.Parse(jsonData[channel]["style"].ToString());
 		}
 		else
 		{
-			num = int.Parse(jsonData["default"]["style"].ToString());
+			style = int.Parse(jsonData["default"]["style"].ToString());
 		}
-		this.m_bLimitGiftCode = (num == 0);
+		this.m_bLimitGiftCode = (style == 0);
 	}
 
 	private void SetGuideBattle()
@@ -225,10 +225,10 @@ internal class OnlineConfig : Singleton<OnlineConfig>
 			return;
 		}
 		JsonData jsonData = this.m_pobjData["GuideBattle"];
-		string mstrTDChannel = GameClient.Instance.m_strTDChannel;
-		if (jsonData.Contains(mstrTDChannel))
+		string channel = GameClient.Instance.m_strTDChannel;
+		if (jsonData.Contains(channel))
 		{
-			this.m_iGuideBattle = int.Parse(jsonData[mstrTDChannel]["style"].ToString());
+			this.m_iGuideBattle = int.Parse(jsonData[channel]["style"].ToString());
 		}
 		else
 		{
@@ -242,18 +242,18 @@ internal class OnlineConfig : Singleton<OnlineConfig>
 		{
 			return;
 		}
-		int num = 1;
+		int style = 1;
 		JsonData jsonData = this.m_pobjData["Activities"];
-		string mstrTDChannel = GameClient.Instance.m_strTDChannel;
-		if (jsonData.Contains(mstrTDChannel))
+		string channel = GameClient.Instance.m_strTDChannel;
+		if (jsonData.Contains(channel))
 		{
-			num = int.Parse(jsonData[mstrTDChannel]["style"].ToString());
+			style = int.Parse(jsonData[channel]["style"].ToString());
 		}
 		else
 		{
-			num = int.Parse(jsonData["default"]["style"].ToString());
+			style = int.Parse(jsonData["default"]["style"].ToString());
 		}
-		this.m_isActivities = (num == 1);
+		this.m_isActivities = (style == 1);
 	}
 
 	private void SetAvater()
@@ -263,7 +263,6 @@ internal class OnlineConfig : Singleton<OnlineConfig>
 			return;
 		}
 		JsonData jsonData = this.m_pobjData["Avatar"];
-		int num = int.Parse(jsonData["avatar"]["style"].ToString());
-		this.m_iAvaterNum = num;
+		this.m_iAvaterNum = int.Parse(jsonData["avatar"]["style"].ToString());
 	}
 }

@@ -50,10 +50,10 @@ public class RenbemexSDK : Singleton<RenbemexSDK>
 	public static void ShowAlphaMsgBox(string strID)
 	{
 		string key = strID;
-		string uIString = Singleton<LanguageSystem>.Instance.IDTable.GetUIString(key);
+		string localized = Singleton<LanguageSystem>.Instance.IDTable.GetUIString(key);
 		// An ID with no localized string is logged and replaced by the passport_svrerror key, so
 		// the box still shows a message.
-		if (uIString == null)
+		if (localized == null)
 		{
 			DebugLog.LogWarning("passport_svrerror id:" + strID);
 			key = "passport_svrerror";

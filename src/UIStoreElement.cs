@@ -184,9 +184,9 @@ public class UIStoreElement : MonoBehaviour
     }
     void setIcon(string id)
     {
-        ResourceSystem.Load(m_cstrIconTexPath + id, delegate(UnityEngine.Object text)
+        ResourceSystem.Load(m_cstrIconTexPath + id, delegate(UnityEngine.Object asset)
         {
-            m_utBackGround.mainTexture = text as Texture;
+            m_utBackGround.mainTexture = asset as Texture;
         });
     }
     public string ShowTime(int t)
