@@ -40,7 +40,7 @@ public class TiptopCardDetails : MonoBehaviour
 
     void OnClickSkip()
     {
-        Close(3);
+        Close(UIStore.c_n32SkipButton);
     }
 
     void Close(int btnid)

@@ -11,10 +11,10 @@ using UnityEngine;
 public class UIStore : MonoBehaviour
 {
     // The goods that mshop.php sells ten at a time, as UIStoreContinueBuy asks for it.
-    private const string c_strTenBuyGoodsId = "2";
+    public const string c_strTenBuyGoodsId = "2";
     private const int c_n32TenBuyTimes = 10;
     // The card show's button that skips the show from then on.
-    private const int c_n32SkipButton = 3;
+    public const int c_n32SkipButton = 3;
 
     public class Goods
     {

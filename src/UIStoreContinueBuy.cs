@@ -216,7 +216,7 @@ public class UIStoreContinueBuy:MonoBehaviour
         }
         else
         {
-            form.AddField("GoodsId", "2");
+            form.AddField("GoodsId", UIStore.c_strTenBuyGoodsId);
             form.AddField("BuyType", m_n32BuyTimes);
             HttpClient.Instance.Request("mshop.php?do=Buy", form, (Response ret) => { NetRBuy(ret); });
         }
@@ -316,7 +316,7 @@ public class UIStoreContinueBuy:MonoBehaviour
     // 显示卡牌
 	void OnGUIEndShowCards(string id, int btnid)
 	{
-		if (btnid == 3)
+		if (btnid == UIStore.c_n32SkipButton)
 		{
 			m_UIStore.Skip = true;
 		}
