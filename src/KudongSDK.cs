@@ -194,7 +194,7 @@ public class KudongSDK : MonoBehaviour
 		    if(status.Equals("0"))
 		    {
 				JsonData jsonData = JsonMapper.ToObject(returndata);
-				loginUmid = jsonData.Contains("mid") ? jsonData["mid"].ToString() : string.Empty; ;     //登录Id
+				loginUmid = jsonData.Contains("mid") ? jsonData["mid"].ToString() : string.Empty;     //登录Id
 				loginUtoken = jsonData.Contains("token") ? jsonData["token"].ToString() : string.Empty;     //token
 				if (m_pfunCallback != null) {	
 					DebugLog.Log("Do master login");

@@ -172,7 +172,7 @@ public class MeizuSDK : MonoBehaviour
 		    {
 				// The data field is a JSON string holding the token, so it is parsed again here.
 				JsonData jsonData = JsonMapper.ToObject(returndata);
-				loginUtoken = jsonData.Contains("token") ? jsonData["token"].ToString() : string.Empty; ;     //token
+				loginUtoken = jsonData.Contains("token") ? jsonData["token"].ToString() : string.Empty;     //token
 				if (m_pfunCallback != null) {	
 					DebugLog.Log("Do master login");
 					m_pfunCallback(0);
